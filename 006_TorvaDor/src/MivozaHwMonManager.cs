@@ -1,0 +1,232 @@
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Threading;
+using Microsoft.HomeServer.SDK.Interop.v1;
+using TallaRia;
+
+namespace TorvaDor
+{
+    /// <summary>
+    /// Polls the fan, temperature and voltage sensors on a background thread every 20 seconds. It
+    /// raises or clears alerts through the notification manager and writes event log warnings for
+    /// abnormal readings.
+    /// </summary>
+    public class MivozaHwMonManager
+    {
+        private Thread m_hwMonitorThread;
+        private TallaRiaFactory m_hwApiFactory;
+        private MivozaAlertNotificationManager m_alertNotifyMgr;
+        private List<MivozaSensorData> m_hwmDataList;
+        private bool m_monFlag;
+
+
+        /// <summary>
+        /// The order of the entries is the index contract used in hwStatusMoniting. For example,
+        /// index 1 is FAN_BOTTOM_HANTLE and index 10 is VOLTAGE_AUX, so any insertion shifts every
+        /// later index.
+        /// </summary>
+        private void sensorDataListInitialize()
+        {
+            MivozaDeviceDataFactory dataFactory = new MivozaDeviceDataFactory();
+
+            m_hwmDataList.Add(dataFactory.createSensorData(MivozaSensorDef.FAN_CPU));
+            m_hwmDataList.Add(dataFactory.createSensorData(MivozaSensorDef.FAN_BOTTOM_HANTLE));
+            m_hwmDataList.Add(dataFactory.createSensorData(MivozaSensorDef.FAN_BOTTOM_HANTLE_2));
+            m_hwmDataList.Add(dataFactory.createSensorData(MivozaSensorDef.TEMP_CPU));
+            m_hwmDataList.Add(dataFactory.createSensorData(MivozaSensorDef.TEMP_BACKPLANE));
+            m_hwmDataList.Add(dataFactory.createSensorData(MivozaSensorDef.VOLTAGE_VCCP));
+            m_hwmDataList.Add(dataFactory.createSensorData(MivozaSensorDef.VOLTAGE_1_8_V));
+            m_hwmDataList.Add(dataFactory.createSensorData(MivozaSensorDef.VOLTAGE_3_3_V));
+            m_hwmDataList.Add(dataFactory.createSensorData(MivozaSensorDef.VOLTAGE_1_5_CORE));
+            m_hwmDataList.Add(dataFactory.createSensorData(MivozaSensorDef.VOLTAGE_5_V));
+            m_hwmDataList.Add(dataFactory.createSensorData(MivozaSensorDef.VOLTAGE_AUX));
+            
+        }
+
+        private void alertEventLog(float getValue, MivozaSensorData data, MivozaHwStatus status)
+        {
+            if ( status == MivozaHwStatus.STA_NORMAL)
+            {
+                return;
+            }
+
+            EventLog.WriteEntry("WHS Monitor", "Hardware monitor warning [Device: " + data.deviceMivozaName + " value: " + data.monitorValue + "  status: " + status.ToString() + "]",EventLogEntryType.Warning , 1000);
+        }
+
+        /// <summary>
+        /// Records the reading, then maps the sensor status to a severity. A NORMAL reading with an
+        /// existing alert only clears that alert. A NORMAL reading with no alert still fires an
+        /// Info notification, and the event log skips it.
+        /// </summary>
+        private void singleSensorMoniting(float getValue, MivozaSensorData data, MivozaHwStatus status)
+        {
+            WHS_Notification_Severity severity = WHS_Notification_Severity.WHS_Notification_Info;
+            
+            data.monitorValue = getValue;
+            data.devState = status;
+
+
+            if (status == MivozaHwStatus.STA_CTRITICAL)
+            {
+                severity = WHS_Notification_Severity.WHS_Notification_Critical;
+
+            }
+            else if (status == MivozaHwStatus.STA_WARNING)
+            {
+                severity = WHS_Notification_Severity.WHS_Notification_Warning;
+                
+            }
+            else if((m_alertNotifyMgr != null) && (status == MivozaHwStatus.STA_NORMAL) && (m_alertNotifyMgr.isExist(data.guid)))
+            {
+                m_alertNotifyMgr.removeAlertNotification(data.guid);                    
+                return;
+            }
+
+            if (m_alertNotifyMgr != null)
+            {
+                m_alertNotifyMgr.fireAlertNotification(data.guid, severity, data);
+            }
+
+            alertEventLog(getValue, data, status);
+
+        }
+
+        /// <summary>
+        /// Indices 0 (FAN_CPU) and 2 (FAN_BOTTOM_HANTLE_2) are created but never polled here.
+        /// </summary>
+        private void hwStatusMoniting()
+        {
+            MivozaFanApi fan = m_hwApiFactory.createFanApi();
+            MivozaThermalApi thermal = m_hwApiFactory.createThermalApi();
+            MivozaVoltageApi vol = m_hwApiFactory.createVoltageApi();
+            float getValue = 0;
+
+
+            //fan
+
+            getValue = fan.getBottomFan();
+            singleSensorMoniting(getValue, m_hwmDataList[1], fan.getStatusBottomFan(getValue));
+
+            //fan==============================================================================
+
+
+            //thermal
+
+            getValue = thermal.getCpu();
+            singleSensorMoniting(getValue, m_hwmDataList[3], thermal.getStatusCPU(getValue));
+
+
+            getValue = thermal.getBackPlane();
+            singleSensorMoniting(getValue, m_hwmDataList[4], thermal.getStatusBackPlane(getValue));
+
+            //thermal ==========================================================================
+            
+
+            // voltage
+            getValue = vol.getVCCP();
+            singleSensorMoniting(getValue, m_hwmDataList[5], vol.getStatusVccp(getValue));
+
+            getValue = vol.getV18();
+            singleSensorMoniting(getValue, m_hwmDataList[6], vol.getStatusV18(getValue));
+
+            getValue = vol.getV33();
+            singleSensorMoniting(getValue, m_hwmDataList[7], vol.getStatusV33(getValue));
+
+            getValue = vol.getV15Core();
+            singleSensorMoniting(getValue, m_hwmDataList[8], vol.getStatusV15Core(getValue));
+
+            getValue = vol.getV5();
+            singleSensorMoniting(getValue, m_hwmDataList[9], vol.getStatusV5(getValue));
+
+            getValue = vol.getAUX();
+            singleSensorMoniting(getValue, m_hwmDataList[10], vol.getStatusAUX(getValue));
+            // voltage ==========================================================================
+            
+
+        }
+
+        private void hwMonitorThread()
+        {
+            // pause clears this flag, which ends the loop and the thread. resume only sets the
+            // flag again and does not restart the thread.
+            while (m_monFlag)
+            {
+                hwStatusMoniting();
+
+                // An interrupt during the sleep is logged, and the loop goes back to checking
+                // m_monFlag.
+                try
+                {
+                    Thread.Sleep(20000);
+                }
+                catch (ThreadInterruptedException e)
+                {
+                    PInvoke.OutputDebugString(e.ToString());
+                }
+                catch (System.Security.SecurityException e)
+                {
+                    PInvoke.OutputDebugString(e.ToString());
+                }
+
+
+            }
+        }
+
+        public MivozaHwMonManager()
+        {
+            m_hwmDataList = new List<MivozaSensorData>();
+            m_hwApiFactory = new TallaRiaFactory();
+            m_alertNotifyMgr = null;
+            m_hwMonitorThread = null;
+            m_monFlag = false;
+            sensorDataListInitialize();
+        }
+
+        public void setNotifyManagerRelated(MivozaAlertNotificationManager notifyMgr)
+        {
+            m_alertNotifyMgr = notifyMgr;
+        }
+
+        /// <summary>
+        /// The same Thread object is reused after the first call. Starting it again after it has
+        /// ended, or while it runs, makes Thread.Start throw.
+        /// </summary>
+        public void start()
+        {
+            m_monFlag = true;
+
+            if (m_hwMonitorThread == null)
+            {
+                m_hwMonitorThread = new Thread(hwMonitorThread);
+            }
+
+            m_hwMonitorThread.Start();
+        }
+
+        /// <summary>
+        /// The flag is cleared before the abort, so the loop also ends on its own if the abort
+        /// arrives between iterations.
+        /// </summary>
+        public void stop()
+        {
+            m_monFlag = false;
+
+            if (m_hwMonitorThread != null)
+            {
+                m_hwMonitorThread.Abort();
+            }
+        }
+
+        public void pause()
+        {
+            m_monFlag = false;
+        }
+
+        public void resume()
+        {
+            m_monFlag = true;
+        }
+
+
+    }
+}
