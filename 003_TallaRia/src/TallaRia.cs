@@ -41,14 +41,6 @@ namespace TallaRia
         }
     }
 
-    public class MivozaHwSafeBound
-    {
-        public float WarnUpper;
-        public float WarnLower;
-        public float CritUpper;
-        public float CritLower;
-    }
-
     /// <summary>
     /// The explicit offsets assume 4-byte pointers: two links at 0 and 4, then type, location and
     /// status at 8, 12 and 16. In a 64-bit process IntPtr is 8 bytes, so the two pointer fields
@@ -69,7 +61,7 @@ namespace TallaRia
         public uint ss_status;
     }
 
-    public class WNAS_API
+    public partial class WNAS_API
     {
         [DllImport("WNASDLLATL.dll")]
         public static extern IntPtr wha_open(tag_hw_platform hw_platform);

@@ -85,15 +85,10 @@ namespace TallaRia
     /// Each entry binds by name to an export of the native DLL named in its attribute; a renamed
     /// method no longer finds its export.
     /// </summary>
-    public class WNAS_API
+    public partial class WNAS_API
     {
         // ===================================
         // v Generic APIs v
-        [DllImport(@"IANA_DAKOTAX64.DLL")]
-        public static extern IntPtr wha_open(tag_hw_platform platform);
-
-        [DllImport(@"IANA_DAKOTAX64.DLL")]
-        public static extern void wha_close(IntPtr hWha);
         // ^ Generic APIs ^
         // ===================================
         // v Clear LED service APIs v
@@ -137,29 +132,9 @@ namespace TallaRia
         // ^ Health Monitoring service APIs ^
         // ===================================
         // v Event APIs v
-        [DllImport(@"WNAS_Event.DLL")]
-        public static extern int wha_RegisterEvent(IntPtr hWha);
-
-        [DllImport(@"WNAS_Event.DLL")]
-        public static extern int wha_UnRegisterEvent(IntPtr hWha);
-
-        /// <summary>
-        /// The native side holds on to this callback after the call returns, so the caller must
-        /// keep the delegate referenced for as long as events may arrive.
-        /// </summary>
-        [DllImport(@"WNAS_Event.DLL")]
-        public static extern void wha_SetCallback(Delegate callBack);
         // ^ Event APIs ^
         // ===================================
         // v WD service APIs v
-        [DllImport(@"IANA_DAKOTAX64.DLL")]
-        public static extern int wha_SetWatchdog(IntPtr hWha, int interval);
-
-        [DllImport(@"IANA_DAKOTAX64.DLL")]
-        public static extern int wha_KickWatchdog(IntPtr hWha);
-
-        [DllImport(@"IANA_DAKOTAX64.DLL")]
-        public static extern int wha_DisableWatchdog(IntPtr hWha);
         // ^ WD service APIs ^
     }
 }
