@@ -21,7 +21,12 @@ namespace TallaRia
         /// <summary>
         /// Set apart as -1 so it never collides with a real state counted from zero.
         /// </summary>
-        SS_LED_ERROR = -1
+        SS_LED_ERROR = -1,
+        LED_COLOR_STATUS_OFF = SS_LED_DARK,
+        LED_COLOR_STATUS_GREEN = SS_LED_BLUE,
+        LED_COLOR_STTAUS_ORANGE = SS_LED_PURPLE,
+        LED_COLOR_STATUS_RED = SS_LED_RED,
+        LED_COLOR_STATUS_BLUE = SS_LED_BLINKING_BLUE
     }
 
     public enum LEDBrightnessState
@@ -40,6 +45,36 @@ namespace TallaRia
         /// Same -1 error value as the colour states.
         /// </summary>
         LEDBR_ERROR = -1
+    }
+
+    /// <summary>
+    /// The sensors the service polls; the display strings and the hardware monitor name the same
+    /// sensor differently, so each pair is one value.
+    /// </summary>
+    public enum MivozaSensorDef
+    {
+        FAN_CPU,
+        FANUPPER = FAN_CPU,
+        FAN_BOTTOM_HANTLE,
+        FANBOTTOM = FAN_BOTTOM_HANTLE,
+        FAN_BOTTOM_HANTLE_2,
+        TEMPSYS,
+        TEMP_CPU,
+        TEMPCPU = TEMP_CPU,
+        TEMP_BACKPLANE,
+        TEMPBACKPLANE = TEMP_BACKPLANE,
+        VOLTAGE_VCCP,
+        VCCP = VOLTAGE_VCCP,
+        VOLTAGE_1_8_V,
+        V18 = VOLTAGE_1_8_V,
+        VOLTAGE_3_3_V,
+        V33 = VOLTAGE_3_3_V,
+        VOLTAGE_1_5_CORE,
+        V15CORE = VOLTAGE_1_5_CORE,
+        VOLTAGE_5_V,
+        V5 = VOLTAGE_5_V,
+        VOLTAGE_AUX,
+        VAUX = VOLTAGE_AUX
     }
 
     public enum HDDIndex

@@ -73,7 +73,7 @@ namespace TorvaDor
             sensorData.deviceMivozaType = MivozaStringFactory.getMivozaDeviceType(sensorType);
             sensorData.deviceMivozaName = MivozaStringFactory.getMivozaSensorName(sensorType);
             // New sensors start as OK with value 0 until a reading updates them.
-            sensorData.devState = MivozaHwStatus.MIVOZA_STATUS_OK;
+            sensorData.devState = MivozaHwStatus.MIVOZA_NORMAL;
             sensorData.monitorValue = 0.0f;
             return sensorData;
         }

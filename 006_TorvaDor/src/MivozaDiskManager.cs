@@ -440,6 +440,7 @@ namespace TorvaDor
             }                
             else
             {
+                diskDataInitByQueryQSM();
                 lightInitializedHddLED();
                 m_serverBackupHandle.pollingStart();
             }

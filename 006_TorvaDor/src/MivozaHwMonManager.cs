@@ -45,7 +45,7 @@ namespace TorvaDor
 
         private void alertEventLog(float getValue, MivozaSensorData data, MivozaHwStatus status)
         {
-            if ( status == MivozaHwStatus.STA_NORMAL)
+            if ( status == MivozaHwStatus.MIVOZA_NORMAL)
             {
                 return;
             }
@@ -66,17 +66,17 @@ namespace TorvaDor
             data.devState = status;
 
 
-            if (status == MivozaHwStatus.STA_CTRITICAL)
+            if (status == MivozaHwStatus.MIVOZA_CRITICAL)
             {
                 severity = WHS_Notification_Severity.WHS_Notification_Critical;
 
             }
-            else if (status == MivozaHwStatus.STA_WARNING)
+            else if (status == MivozaHwStatus.MIVOZA_WARNING)
             {
                 severity = WHS_Notification_Severity.WHS_Notification_Warning;
                 
             }
-            else if((m_alertNotifyMgr != null) && (status == MivozaHwStatus.STA_NORMAL) && (m_alertNotifyMgr.isExist(data.guid)))
+            else if((m_alertNotifyMgr != null) && (status == MivozaHwStatus.MIVOZA_NORMAL) && (m_alertNotifyMgr.isExist(data.guid)))
             {
                 m_alertNotifyMgr.removeAlertNotification(data.guid);                    
                 return;
