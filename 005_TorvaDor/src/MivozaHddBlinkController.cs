@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Threading;
 using TallaRia;
 
@@ -12,8 +13,8 @@ namespace TorvaDor
         private static MivozaHddBlinkController m_instance = null;
 
         private MivozaLEDApi m_LEDfunc = new TallaRiaFactory().createLEDApi();
-        private Thread[] m_blinkThread = new Thread[4];
-        private ManualResetEvent[] m_stopEvent = new ManualResetEvent[4];
+        private Dictionary<int, Thread> m_blinkThread = new Dictionary<int, Thread>();
+        private Dictionary<int, ManualResetEvent> m_stopEvent = new Dictionary<int, ManualResetEvent>();
 
         public static MivozaHddBlinkController getInstance()
         {
@@ -29,7 +30,7 @@ namespace TorvaDor
         {
             lock (this)
             {
-                return m_blinkThread[index] != null;
+                return m_blinkThread.ContainsKey(index);
             }
         }
 
@@ -41,7 +42,7 @@ namespace TorvaDor
         {
             lock (this)
             {
-                if (m_blinkThread[index] != null)
+                if (m_blinkThread.ContainsKey(index))
                     return;
                 ManualResetEvent stop = new ManualResetEvent(false);
                 m_stopEvent[index] = stop;
@@ -65,11 +66,13 @@ namespace TorvaDor
         {
             lock (this)
             {
-                if (m_blinkThread[index] == null)
+                if (!m_blinkThread.ContainsKey(index))
                     return;
                 m_stopEvent[index].Set();
                 m_blinkThread[index].Join();
-                m_blinkThread[index] = null;
+                m_stopEvent[index].Close();
+                m_blinkThread.Remove(index);
+                m_stopEvent.Remove(index);
             }
         }
     }

@@ -44,9 +44,9 @@ namespace TorvaDor
             return values.ToString();
         }
 
-        private void watch()
+        private void watch(object start)
         {
-            string last = readValues();
+            string last = (string)start;
             while (!m_stopEvent.WaitOne(500))
             {
                 string now = readValues();
@@ -67,7 +67,7 @@ namespace TorvaDor
             m_stopEvent.Reset();
             m_thread = new Thread(watch);
             m_thread.IsBackground = true;
-            m_thread.Start();
+            m_thread.Start(readValues());
         }
 
         public void Stop()
