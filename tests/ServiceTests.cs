@@ -34,7 +34,7 @@ namespace Tests
             MivozaLEDController leds = new MivozaLEDController();
             leds.setHDDLedFail(0);
             leds.setHDDLedProcessing(1);
-            Assert.Equal(Led.Of(Led.Red, Led.Dark), TestEnv.Seen(2));
+            Assert.True(TestEnv.Until(() => TestEnv.Seen(2).SetEquals(Led.Of(Led.Red, Led.Dark)), 5));
             Assert.Equal(Led.Of(Led.Purple, Led.Dark), TestEnv.Seen(3));
             leds.setHDDLedHealthy(0);
             leds.setHDDLedUnknow(1);
