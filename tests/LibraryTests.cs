@@ -63,11 +63,6 @@ namespace Tests
     {
         readonly TallaRiaFactory factory = new TallaRiaFactory();
 
-        public HardwareApiTests()
-        {
-            new MivozaRegApi();
-        }
-
         [Fact]
         public void EachLedIsSetAndReadBack()
         {

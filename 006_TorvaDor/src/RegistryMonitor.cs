@@ -75,8 +75,7 @@ namespace TorvaDor
             if (m_thread == null)
                 return;
             m_stopEvent.Set();
-            if (m_thread != Thread.CurrentThread)
-                m_thread.Join();
+            m_thread.Join();
             m_thread = null;
         }
 

@@ -107,7 +107,7 @@ namespace Microsoft.HomeServer.SDK.Interop.v1
         {
             lock (s_lock)
                 s_notices[uniqueID] = new Notice { Severity = severity, Header = header, Text = description, B = b, C = c, D = d };
-            Console.WriteLine("WHS console: {0} {1} [{2}] {3}: {4}", "added", uniqueID, severity, header, description);
+            Console.WriteLine("WHS console: added {0} [{1}] {2}: {3}", uniqueID, severity, header, description);
             Tell(cb => cb.NotificationChanged(uniqueID, WHS_Notification_Type.WHS_Notification_Configured,
                 severity, 0, header, description, b, c, d));
         }
@@ -121,7 +121,7 @@ namespace Microsoft.HomeServer.SDK.Interop.v1
                     return;
                 s_notices.Remove(uniqueID);
             }
-            Console.WriteLine("WHS console: {0} {1} [{2}] {3}: {4}", "cleared", uniqueID, n.Severity, n.Header, n.Text);
+            Console.WriteLine("WHS console: cleared {0} [{1}] {2}: {3}", uniqueID, n.Severity, n.Header, n.Text);
             Tell(cb => cb.NotificationChanged(uniqueID, WHS_Notification_Type.WHS_Notification_Cleared,
                 n.Severity, 0, n.Header, n.Text, n.B, n.C, n.D));
         }

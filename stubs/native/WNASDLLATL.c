@@ -208,8 +208,7 @@ int wha_UnRegisterEvent(void *handle)
 {
     if (event_running) {
         event_running = 0;
-        if (!pthread_equal(pthread_self(), event_thread))
-            pthread_join(event_thread, NULL);
+        pthread_join(event_thread, NULL);
     }
     return 0;
 }
