@@ -12,8 +12,8 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// One temporary machine for the whole test run: registry (MONO_REGISTRY_PATH), driver file
-    /// (WNAS_DRIVER_FILE) and current folder, set before anything touches them.
+    /// One temporary machine for the whole test run, set up before anything touches it: registry,
+    /// event log, driver and machine files (copies of stubs/sample) and the current folder.
     /// </summary>
     public static class TestEnv
     {
