@@ -186,8 +186,14 @@ namespace Tests
             Assert.True(TestEnv.Until(() => new[] { "6", "1", "2", "3", "4", "5" }.Select(l => TestEnv.Driver(l, driver))
                 .SequenceEqual(new[] { "33289", Led.Purple, Led.Purple, Led.Purple, Led.Purple, Led.Purple }), 30));
             string pid = File.ReadAllText(Path.Combine(run, "HomeServerMonService.lock")).Trim();
-            Process.Start("kill", pid).WaitForExit();
-            Assert.True(TestEnv.Until(() => !Directory.Exists("/proc/" + pid), 20));
+            // mono-service handles SIGTERM only once OnStart returns; one sent before then is lost.
+            bool gone = false;
+            for (int i = 0; i < 10 && !gone; i++)
+            {
+                Process.Start("kill", pid).WaitForExit();
+                gone = TestEnv.Until(() => !Directory.Exists("/proc/" + pid), 2);
+            }
+            Assert.True(gone);
         }
     }
 
@@ -275,8 +281,8 @@ namespace Tests
             TestEnv.SetDriver(9, 92);
             Assert.True(TestEnv.Until(() => TestEnv.Driver("1") == Led.Red, 25));
             Assert.True(started.Console.Saw("WHS_Notification_Configured WHS_Notification_Warning CPU Temperature: CPU Temperature: 92"));
-            Assert.Contains(Directory.GetFiles(Path.Combine(TestEnv.Dir, "eventlog"), "*.log", SearchOption.AllDirectories),
-                f => File.ReadAllText(f).Contains("Hardware monitor warning [Device: CPU Temperature value: 92  status: MIVOZA_WARNING]"));
+            Assert.True(TestEnv.Until(() => Directory.GetFiles(Path.Combine(TestEnv.Dir, "eventlog"), "*.log", SearchOption.AllDirectories)
+                .Any(f => File.ReadAllText(f).Contains("Hardware monitor warning [Device: CPU Temperature value: 92  status: MIVOZA_WARNING]")), 10));
             TestEnv.SetDriver(9, 45);
             Assert.True(TestEnv.Until(() => TestEnv.Driver("1") == Led.Blue, 25));
             Assert.True(started.Console.Saw("WHS_Notification_Cleared WHS_Notification_Warning CPU Temperature: CPU Temperature: 92"));
