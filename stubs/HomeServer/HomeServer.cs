@@ -3,8 +3,8 @@
 // notifications and the registered callbacks are kept for the whole process; adding or removing a
 // notification tells every callback, and prints a line on the console. Disks come from the machine
 // file (MachineFile.cs): a later change to a disk there reaches the callbacks through
-// PhysicalDiskChanged, from a thread of this stand-in's own. Init writes what Windows keeps in the
-// registry from that file: each disk's bay and the setup state.
+// PhysicalDiskChanged, from a thread of this stand-in's own. What Windows keeps in the registry,
+// each disk's bay and the setup state, is written from that file at Init and again on each change.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
