@@ -281,7 +281,8 @@ namespace Tests
             TestEnv.SetDriver(9, 92);
             Assert.True(TestEnv.Until(() => TestEnv.Driver("1") == Led.Red, 25));
             Assert.True(started.Console.Saw("WHS_Notification_Configured WHS_Notification_Warning CPU Temperature: CPU Temperature: 92"));
-            Assert.True(TestEnv.Until(() => Directory.GetFiles(Path.Combine(TestEnv.Dir, "eventlog"), "*.log", SearchOption.AllDirectories)
+            string log = Path.Combine(TestEnv.Dir, "eventlog");
+            Assert.True(TestEnv.Until(() => Directory.Exists(log) && Directory.GetFiles(log, "*.log", SearchOption.AllDirectories)
                 .Any(f => File.ReadAllText(f).Contains("Hardware monitor warning [Device: CPU Temperature value: 92  status: MIVOZA_WARNING]")), 10));
             TestEnv.SetDriver(9, 45);
             Assert.True(TestEnv.Until(() => TestEnv.Driver("1") == Led.Blue, 25));
