@@ -172,10 +172,18 @@ namespace TorvaDor
            
             if (isExist(guid))
             {
-                // An existing entry is rewritten with its own stored values, so the passed
-                // severity and data do not change it here.
+                // An existing entry takes the passed severity and the header and description made
+                // from data; its ignore flag is kept.
                 MivozaAlertData alertData = getAlertData(guid);
-                updateAlertData(alertData.guid,alertData.severity,alertData.header,alertData.description,alertData.isIgnore);
+                if (data is MivozaDiskData)
+                {
+                    alertData = convertToAlertData((MivozaDiskData)data, severity);
+                }
+                else if (data is MivozaSensorData)
+                {
+                    alertData = convertToAlertData((MivozaSensorData)data, severity);
+                }
+                updateAlertData(guid, severity, alertData.header, alertData.description, getAlertData(guid).isIgnore);
             }
             else
             {
@@ -306,26 +314,29 @@ namespace TorvaDor
         /// <param name="guid">guid of alert</param>
         public void removeAlertData(string guid)
         {
-            // A missing guid is a no-op, so removing twice does not push the counts below their
-            // true value.
-            if (!m_notifyTable.ContainsKey(guid))
+            lock (this)
             {
-                return;
-            }
+                // A missing guid is a no-op, so removing twice does not push the counts below their
+                // true value.
+                if (!m_notifyTable.ContainsKey(guid))
+                {
+                    return;
+                }
 
-            //remove Alert from table.
-            MivozaAlertData notifyData = getAlertData(guid);
-            //create a pair for removing, if you removed using by value will lead to remove the wrong Alert.
-            KeyValuePair<string, MivozaAlertData> key = new KeyValuePair<string, MivozaAlertData>(guid, notifyData);
-            // The count is decremented using the stored severity, matching what was added, before
-            // the entry leaves the table.
-            if (!notifyData.isIgnore)
-            {
-                subAlertByStatus(notifyData.severity);
+                //remove Alert from table.
+                MivozaAlertData notifyData = getAlertData(guid);
+                //create a pair for removing, if you removed using by value will lead to remove the wrong Alert.
+                KeyValuePair<string, MivozaAlertData> key = new KeyValuePair<string, MivozaAlertData>(guid, notifyData);
+                // The count is decremented using the stored severity, matching what was added, before
+                // the entry leaves the table.
+                if (!notifyData.isIgnore)
+                {
+                    subAlertByStatus(notifyData.severity);
+                }
+                // Removing the whole pair uses the ICollection overload, which matches both key and
+                // value.
+                m_notifyTable.Remove(key);
             }
-            // Removing the whole pair uses the ICollection overload, which matches both key and
-            // value.
-            m_notifyTable.Remove(key);
         }
         /// <summary>
         /// Update alert data by specify attribute
@@ -341,8 +352,12 @@ namespace TorvaDor
             {
                 // The guid must exist; getAlertData returns null for an unknown key.
                 MivozaAlertData notifyData = getAlertData(guid);
-                // Severity is overwritten without moving counts between error and warning, so
-                // changing severity on a non-ignored entry leaves the counters as they were.
+                // A counted entry moves its count from the stored severity to the new one.
+                if (!notifyData.isIgnore)
+                {
+                    subAlertByStatus(notifyData.severity);
+                    addAlertByStatus(severity);
+                }
                 notifyData.severity = severity;
                 notifyData.header = header;
                 notifyData.description = description;
@@ -352,8 +367,7 @@ namespace TorvaDor
                     notifyData.isIgnore = isIgnore;
                     if (notifyData.isIgnore)
                     {
-                        // The new severity is used for the count change, so it should equal the
-                        // severity that was counted.
+                        // The count is already kept under the new severity.
                         subAlertByStatus(severity);
                     }
                     else

@@ -103,9 +103,8 @@ namespace TorvaDor
                 // property.
                 if (m[chkAttrName] != null && ((string)m[chkAttrName]).Equals(chkAttrStr))
                 {
-                    // The cast means only string properties can be read here, although the return
-                    // type is object.
-                    retAttr = (string)m[attrName];
+                    // The value is returned as WMI gives it, whatever the property's type.
+                    retAttr = m[attrName];
                     break;
                 }
             }
@@ -152,11 +151,11 @@ namespace TorvaDor
             // An empty root falls through to the searcher's default namespace.
             return getWMIAttribute(strRoot, modualName, attributeName);
         }
-        public List<ManagementObject> getWMIAttributeList(string root, string modualName, string attributeName)
+        public List<object> getWMIAttributeList(string root, string modualName, string attributeName)
         {
             string WMIModual = "SELECT * FROM " + modualName;
             ManagementObjectSearcher moSearcher = null;
-            List<ManagementObject> lWMIAttribute = new List<ManagementObject>();
+            List<object> lWMIAttribute = new List<object>();
             if (root.Length == 0)
             {
                 moSearcher = new ManagementObjectSearcher(WMIModual);
@@ -168,14 +167,13 @@ namespace TorvaDor
             ManagementObjectCollection moCollection = moSearcher.Get();
             foreach (ManagementObject m in moCollection)
             {
-                // The cast requires the named property to hold an embedded object; scalar
-                // properties fail at this cast.
-                lWMIAttribute.Add((ManagementObject)m[attributeName]);
+                // Each instance's value is added as WMI gives it, scalar or embedded object.
+                lWMIAttribute.Add(m[attributeName]);
             }
             return lWMIAttribute;
 
         }
-        public List<ManagementObject> getWMIAttributeList(string modualName, string attributeName) 
+        public List<object> getWMIAttributeList(string modualName, string attributeName) 
         {
             string strRoot = "";
             return getWMIAttributeList(strRoot, modualName, attributeName);
