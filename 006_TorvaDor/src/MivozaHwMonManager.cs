@@ -147,8 +147,8 @@ namespace TorvaDor
 
         private void hwMonitorThread()
         {
-            // pause clears this flag, which ends the loop and the thread. resume only sets the
-            // flag again and does not restart the thread.
+            // pause clears this flag, which ends the loop and the thread. resume sets the flag
+            // again and starts a new thread if this one has ended.
             while (m_monFlag)
             {
                 hwStatusMoniting();
@@ -188,19 +188,18 @@ namespace TorvaDor
         }
 
         /// <summary>
-        /// The same Thread object is reused after the first call. Starting it again after it has
-        /// ended, or while it runs, makes Thread.Start throw.
+        /// A new thread is started when there is none or the last one has ended. While one runs,
+        /// only the flag is set.
         /// </summary>
         public void start()
         {
             m_monFlag = true;
 
-            if (m_hwMonitorThread == null)
+            if (m_hwMonitorThread == null || !m_hwMonitorThread.IsAlive)
             {
                 m_hwMonitorThread = new Thread(hwMonitorThread);
+                m_hwMonitorThread.Start();
             }
-
-            m_hwMonitorThread.Start();
         }
 
         /// <summary>
@@ -214,6 +213,8 @@ namespace TorvaDor
             if (m_hwMonitorThread != null)
             {
                 m_hwMonitorThread.Abort();
+                // Cleared so that a later start creates a new thread.
+                m_hwMonitorThread = null;
             }
         }
 
@@ -225,6 +226,11 @@ namespace TorvaDor
         public void resume()
         {
             m_monFlag = true;
+
+            if (m_hwMonitorThread != null && !m_hwMonitorThread.IsAlive)
+            {
+                start();
+            }
         }
 
 

@@ -48,31 +48,33 @@ namespace TorvaDor
                 String path = wmiObj.getDriveLetterByDeviceID(devID);
                 listener.linstenStart( port, path, devID );
 
+                // Both lists change under the listener lock that polling holds, so a pass never
+                // sees a listener without its port.
                 lock (m_linsterList)
                 {
                     m_linsterList.Add(listener);
-                }                
-                lock (m_portList)
-                {
-                    m_portList.Add(port);
+                    lock (m_portList)
+                    {
+                        m_portList.Add(port);
+                    }
                 }
             }
         }
 
         public void removeDiskLinstener( Int32 port )
         {
-            // The index is found before either lock is taken.
-            int index = m_portList.IndexOf( port );
-            
-            if ( index >= 0 )
-            {                
-                lock (m_linsterList)
+            // The index is found and both lists change under the listener lock that polling holds.
+            lock (m_linsterList)
+            {
+                int index = m_portList.IndexOf( port );
+
+                if ( index >= 0 )
                 {
                     m_linsterList.RemoveAt(index);
-                }                
-                lock (m_portList)
-                {
-                    m_portList.RemoveAt(index);
+                    lock (m_portList)
+                    {
+                        m_portList.RemoveAt(index);
+                    }
                 }
             }
         }
@@ -175,9 +177,8 @@ namespace TorvaDor
         }
 
         /// <summary>
-        /// Pause and resume only toggle the flag. Once the loop sees false, the thread exits.
-        /// pollingResume does not restart it, and pollingStart will not either while m_thread is
-        /// set.
+        /// Pause clears the flag; once the loop sees false, the thread exits. pollingResume sets
+        /// it again and starts a new thread if that one has ended.
         /// </summary>
         public void pollingPause()
         {
@@ -187,6 +188,12 @@ namespace TorvaDor
         public void pollingResume()
         {
             m_startFlag = true;
+
+            if (m_thread != null && !m_thread.IsAlive)
+            {
+                m_thread = null;
+                pollingStart();
+            }
         }
     }
 }

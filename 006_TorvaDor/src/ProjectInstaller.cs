@@ -52,6 +52,7 @@ namespace TorvaDor
 
                 // Start the service.
                 prs.Start();
+                prs.Dispose();
             }
             catch (Exception ex)
             {
@@ -76,7 +77,7 @@ namespace TorvaDor
             key = key.OpenSubKey(@".DEFAULT", true);
             // CreateSubKey opens an existing key without touching its values, so a reinstall
             // passes here.
-            key.CreateSubKey("Console");
+            key.CreateSubKey("Console").Close();
             key.Close();
 
             // Reset the values.
