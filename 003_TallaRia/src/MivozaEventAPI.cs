@@ -9,7 +9,7 @@ namespace TallaRia
         { }
 
         /// <summary>
-        /// Returns 0 on success, or the native error code; the handle is closed only on success.
+        /// Returns 0 on success, or the native error code; the handle is closed either way.
         /// </summary>
         public int regesterEvent()
         {
@@ -20,6 +20,7 @@ namespace TallaRia
             retValue = WNAS_API.wha_RegisterEvent(h);
             if (0 != retValue)
             {
+                WNAS_API.wha_close(h);
                 return retValue;
             }
 
@@ -39,6 +40,7 @@ namespace TallaRia
             retValue = WNAS_API.wha_UnRegisterEvent(h);
             if (0 != retValue)
             {
+                WNAS_API.wha_close(h);
                 return retValue;
             }
 

@@ -19,10 +19,10 @@ namespace TallaRia
             h = WNAS_API.wha_open(tag_hw_platform.ASPIRE_S15);
 
             retValue = WNAS_API.wha_SetWatchdog(h, interval);
-            // On a nonzero result the method returns here, before wha_close, so the handle is not
-            // closed on this path.
+            // On a nonzero result the handle is closed and the code returned.
             if (0 != retValue)
             {
+                WNAS_API.wha_close(h);
                 return retValue;
             }
 
@@ -31,7 +31,7 @@ namespace TallaRia
         }
 
         /// <summary>
-        /// Each kick opens a new handle and closes it again only if the call succeeds.
+        /// Each kick opens a new handle and closes it again, whether or not the call succeeds.
         /// </summary>
         public int kickWatchDog()
         {
@@ -42,6 +42,7 @@ namespace TallaRia
             retValue = WNAS_API.wha_KickWatchdog(h);
             if (0 != retValue)
             {
+                WNAS_API.wha_close(h);
                 return retValue;
             }
 
@@ -61,6 +62,7 @@ namespace TallaRia
             retValue = WNAS_API.wha_DisableWatchdog(h);
             if (0 != retValue)
             {
+                WNAS_API.wha_close(h);
                 return retValue;
             }
 

@@ -129,10 +129,13 @@ namespace TallaRia
                 return ret;
             ret = WNAS_API.wha_GetSensorInformation(m_handle, ss_info);
             if (ret != 0)
+            {
+                WNAS_API.wha_SensorObjectDestroy(m_handle, ref ss_info);
                 return ret;
+            }
             // The driver fills the object in place, so the status is read back from the same
-            // unmanaged block it was created in; if either call before this fails the method
-            // returns early and the object is not destroyed.
+            // unmanaged block it was created in; if the read fails the object is destroyed and
+            // the read's error code returned.
             tag_sensor_info sts = (tag_sensor_info)Marshal.PtrToStructure(ss_info, typeof(tag_sensor_info));
             ss_status = sts.ss_status;
 
@@ -157,13 +160,12 @@ namespace TallaRia
             Marshal.StructureToPtr(sts, ss_info, true);
 
             
-		    ret = WNAS_API.wha_SetSensorStatus(m_handle, ss_info);
-            // The return value of wha_SetSensorStatus is overwritten here, so the method reports
-            // only the outcome of destroying the object, never of setting the status.
+		    int setRet = WNAS_API.wha_SetSensorStatus(m_handle, ss_info);
+            // A failure to destroy the object is reported first, then that of setting the status.
             ret = WNAS_API.wha_SensorObjectDestroy(m_handle, ref ss_info);
 		    if (ret != 0)
 		    	return ret;		
-		    return 0;
+		    return setRet;
         }
 
     }
