@@ -92,6 +92,7 @@ namespace MivozaRecApi
                 }
                 for (int i = 1; i < path1.Length; i++)
                 {
+                    RegistryKey parent = regkey;
                     if (regkey != null)
                     {
                         basereg = regkey.OpenSubKey(path1[i], true);
@@ -103,6 +104,11 @@ namespace MivozaRecApi
                     if (pathCheck == null)
                     {
                         regkey = regkey.CreateSubKey(path1[i]);
+                    }
+                    // Each level below the root is closed once the walk has moved past it.
+                    if (i > 1)
+                    {
+                        parent.Close();
                     }
                 }
             }
@@ -140,7 +146,8 @@ namespace MivozaRecApi
                 }
                 else
                 {
-                    regKey = baseReg.OpenSubKey(Section, true);
+                    // An existing section was opened in the condition above and is kept.
+                    regKey = regKey ?? baseReg.OpenSubKey(Section, true);
                 }
                 if (regKey != null)
                 {
@@ -175,6 +182,11 @@ namespace MivozaRecApi
             catch (Exception ex)
             {
                 System.Diagnostics.EventLog.WriteEntry("Registry read", ex.ToString(), System.Diagnostics.EventLogEntryType.Information, 123, 0);
+            }
+            finally
+            {
+                if (regKey != null)
+                    regKey.Close();
             }
 
             return ReadRegistry;
