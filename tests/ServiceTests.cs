@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.ServiceProcess;
+using System.Threading;
 using Microsoft.HomeServer.SDK.Interop.v1;
 using Microsoft.Win32;
 using MivozaRecApi;
@@ -132,6 +133,50 @@ namespace Tests
             alerts.removeAlertData("a");
             Assert.Equal(new[] { 0, 1, 2 }, new[] { alerts.getErrorCount(), alerts.getWarningCount(), alerts.getNotifyCount() });
         }
+
+        [Fact]
+        public void AnAlertFiredAgainTakesItsNewSeverityAndValue()
+        {
+            MivozaAlertNotificationManager alerts = new MivozaAlertNotificationManager(new WHSInfoClass());
+            MivozaSensorData cpu = new MivozaDeviceDataFactory().createSensorData(MivozaSensorDef.TEMP_CPU);
+            alerts.addAlertData(cpu.guid, WHS_Notification_Severity.WHS_WARNING, "CPU Temperature", "CPU Temperature: 92", false);
+            cpu.monitorValue = 96;
+            alerts.fireAlertNotification(cpu.guid, WHS_Notification_Severity.WHS_ERROR, cpu);
+            Assert.Equal(WHS_Notification_Severity.WHS_ERROR, alerts.getAlertData(cpu.guid).severity);
+            Assert.Equal("CPU Temperature: 96", alerts.getAlertData(cpu.guid).description);
+            Assert.Equal(new[] { 1, 0 }, new[] { alerts.getErrorCount(), alerts.getWarningCount() });
+            alerts.removeAlertData(cpu.guid);
+            Assert.Equal(new[] { 0, 0 }, new[] { alerts.getErrorCount(), alerts.getWarningCount() });
+        }
+    }
+
+    public class HwMonitorTests : EnvTest
+    {
+        [Fact]
+        public void MonitorPollsAgainAfterStopAndStartOrPauseAndResume()
+        {
+            MivozaHwMonManager monitor = new MivozaHwMonManager();
+            monitor.start();
+            monitor.stop();
+            monitor.start();
+            monitor.pause();
+            // The paused loop ends once its 20 s wait is over.
+            Thread loop = (Thread)typeof(MivozaHwMonManager).GetField("m_hwMonitorThread", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(monitor);
+            Assert.True(loop.Join(30000));
+            TestEnv.SetDriver(11, 72);
+            try
+            {
+                monitor.resume();
+                string log = Path.Combine(TestEnv.Dir, "eventlog");
+                Assert.True(TestEnv.Until(() => Directory.Exists(log) && Directory.GetFiles(log, "*.log", SearchOption.AllDirectories)
+                    .Any(f => File.ReadAllText(f).Contains("[Device: Backplane Temperature value: 72  status: MIVOZA_WARNING]")), 5));
+            }
+            finally
+            {
+                monitor.stop();
+                TestEnv.SetDriver(11, 35);
+            }
+        }
     }
 
     public class WmiHelperTests : EnvTest
@@ -151,6 +196,8 @@ namespace Tests
                 wmi.getWMIAttributeByID(@"root\CIMV2", "Win32_DiskDrive", "PNPDeviceID", "DeviceID", FirstDisk));
             Assert.Equal("", wmi.getWMIAttributeByID("", "Win32_DiskDrive", "PNPDeviceID", "DeviceID", "none"));
             Assert.Equal("E:", wmi.getWMIAttribute("Win32_LogicalDisk", "DeviceID"));
+            Assert.Equal(500107862016L, wmi.getWMIAttributeByID(@"root\CIMV2", "Win32_DiskDrive", "Size", "DeviceID", FirstDisk));
+            Assert.Contains("E:", wmi.getWMIAttributeList("Win32_LogicalDisk", "DeviceID"));
         }
     }
 
