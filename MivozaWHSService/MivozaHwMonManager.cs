@@ -60,7 +60,7 @@ namespace TorvaDor
         /// </summary>
         private void singleSensorMoniting(float getValue, MivozaSensorData data, MivozaHwStatus status)
         {
-            WHS_Notification_Severity severity = WHS_Notification_Severity.WHS_Notification_Info;
+            WHS_Notification_Severity severity = WHS_Notification_Severity.WHS_INFO;
             
             data.monitorValue = getValue;
             data.devState = status;
@@ -68,12 +68,12 @@ namespace TorvaDor
 
             if (status == MivozaHwStatus.MIVOZA_CRITICAL)
             {
-                severity = WHS_Notification_Severity.WHS_Notification_Critical;
+                severity = WHS_Notification_Severity.WHS_ERROR;
 
             }
             else if (status == MivozaHwStatus.MIVOZA_WARNING)
             {
-                severity = WHS_Notification_Severity.WHS_Notification_Warning;
+                severity = WHS_Notification_Severity.WHS_WARNING;
                 
             }
             else if((m_alertNotifyMgr != null) && (status == MivozaHwStatus.MIVOZA_NORMAL) && (m_alertNotifyMgr.isExist(data.guid)))

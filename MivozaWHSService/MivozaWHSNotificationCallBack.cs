@@ -161,7 +161,7 @@ namespace TorvaDor
         // noticication callback
         public void NotificationChanged([In] string uniqueID, [In] WHS_Notification_Type type,
             [In] WHS_Notification_Severity severity, int isSuppressed,
-            [In] string textHeader, [In] string textDescription, string b, string c, string d)
+            [In] string textHeader, [In] string textDescription, string helpFilename, string helpSection, string helpLinkText)
         {
            
                 string outputString = "NotificationChangedAlexFirst - {0};{1};{2};{3};{4}";
@@ -171,9 +171,9 @@ namespace TorvaDor
                 Console.WriteLine(msgString);
 
                 // This test only writes a debug line and has no effect on the flow below.
-                if (type == WHS_Notification_Type.WHS_Notification_Configured
+                if (type == WHS_Notification_Type.WHS_NOTIFICATION_ADD
                     && uniqueID.Equals("Notifaction_BackupButton")
-                    && severity == WHS_Notification_Severity.WHS_Notification_Info
+                    && severity == WHS_Notification_Severity.WHS_INFO
                     && textHeader.Equals("One Button Backup Service")
                     && textDescription.Equals("Backup is running"))
                 {
@@ -194,11 +194,11 @@ namespace TorvaDor
                     isInitialized = true;
                 }
 
-                PInvoke.OutputDebugString(string.Format("Alex - {0};{1};{2};{3};{4};{5};{6};{7};{8};{9};{10};{11}", m_addStarted, textHeader, textDescription, b, c, d, isInitialized, diskManager.isInitialized(), severity, WHS_Notification_Severity.WHS_Notification_Info, textHeader.Equals("Storage Status"), textDescription.Equals("Volume with name DE Secondary Volume is QSM_OS_HEALTHY")));
+                PInvoke.OutputDebugString(string.Format("Alex - {0};{1};{2};{3};{4};{5};{6};{7};{8};{9};{10};{11}", m_addStarted, textHeader, textDescription, helpFilename, helpSection, helpLinkText, isInitialized, diskManager.isInitialized(), severity, WHS_Notification_Severity.WHS_INFO, textHeader.Equals("Storage Status"), textDescription.Equals("Volume with name DE Secondary Volume is QSM_OS_HEALTHY")));
 
 
                 //comatibility work around
-                if ((diskManager != null) && (diskManager.isInitialized() == true) && (severity == WHS_Notification_Severity.WHS_Notification_Info) && (textDescription.Contains("Volume")) && m_addStarted)
+                if ((diskManager != null) && (diskManager.isInitialized() == true) && (severity == WHS_Notification_Severity.WHS_INFO) && (textDescription.Contains("Volume")) && m_addStarted)
                 {
                     m_addStarted = false;
                     m_procTemp.status = WHSDiskStatus.WHS_DISK_HEALTHY;
@@ -209,7 +209,7 @@ namespace TorvaDor
 
                 // ==================================================
 
-                if ((severity == WHS_Notification_Severity.WHS_Notification_Critical) || (severity == WHS_Notification_Severity.WHS_Notification_Warning))
+                if ((severity == WHS_Notification_Severity.WHS_ERROR) || (severity == WHS_Notification_Severity.WHS_WARNING))
                 {
                     bool isPopup;
 
@@ -222,17 +222,17 @@ namespace TorvaDor
                         isPopup = true;
                     }
 
-                    // For warning and critical alerts, Configured adds or updates and Cleared
-                    // removes. Any other combination returns without refreshing the status light.
-                    if ((alertManager.isExist(uniqueID) == false) && (type == WHS_Notification_Type.WHS_Notification_Configured))
+                    // For warning and error alerts, an add notice adds or updates and a remove
+                    // notice removes. Any other combination returns without refreshing the status light.
+                    if ((alertManager.isExist(uniqueID) == false) && (type == WHS_Notification_Type.WHS_NOTIFICATION_ADD))
                     {
                         alertManager.addAlertData(uniqueID, severity, textHeader, textDescription, isPopup);
                     }
-                    else if (alertManager.isExist(uniqueID) && (type == WHS_Notification_Type.WHS_Notification_Cleared))
+                    else if (alertManager.isExist(uniqueID) && (type == WHS_Notification_Type.WHS_NOTIFICATION_REMOVE))
                     {
                         alertManager.removeAlertData(uniqueID);
                     }
-                    else if (alertManager.isExist(uniqueID) && (type == WHS_Notification_Type.WHS_Notification_Configured))
+                    else if (alertManager.isExist(uniqueID) && (type == WHS_Notification_Type.WHS_NOTIFICATION_ADD))
                     {
                         alertManager.updateAlertData(uniqueID, severity, textHeader, textDescription, isPopup);
                     }
@@ -245,10 +245,10 @@ namespace TorvaDor
                 }
                 else
                 {
-                    // A Configured info notification for an existing alert ID means the alert has
+                    // An info add notification for an existing alert ID means the alert has
                     // dropped to info level, so it is removed and the status light is
                     // re-evaluated.
-                    if ((alertManager.isExist(uniqueID) == true) && (type == WHS_Notification_Type.WHS_Notification_Configured) && (severity == WHS_Notification_Severity.WHS_Notification_Info))
+                    if ((alertManager.isExist(uniqueID) == true) && (type == WHS_Notification_Type.WHS_NOTIFICATION_ADD) && (severity == WHS_Notification_Severity.WHS_INFO))
                     {
                         alertManager.removeAlertData(uniqueID);
                         ctrl.sysStatusLEDProcess();

@@ -256,7 +256,7 @@ namespace Tests
         }
 
         public void NotificationChanged(string uniqueID, WHS_Notification_Type type, WHS_Notification_Severity severity,
-            int isSuppressed, string textHeader, string textDescription, string b, string c, string d)
+            int isSuppressed, string textHeader, string textDescription, string helpFilename, string helpSection, string helpLinkText)
         {
             lock (Notices)
                 Notices.Add(string.Format("{0} {1} {2}: {3}", type, severity, textHeader, textDescription));
@@ -327,13 +327,13 @@ namespace Tests
         {
             TestEnv.SetDriver(9, 92);
             Assert.True(TestEnv.Until(() => TestEnv.Driver("1") == Led.Red, 25));
-            Assert.True(started.Console.Saw("WHS_Notification_Configured WHS_Notification_Warning CPU Temperature: CPU Temperature: 92"));
+            Assert.True(started.Console.Saw("WHS_NOTIFICATION_ADD WHS_WARNING CPU Temperature: CPU Temperature: 92"));
             string log = Path.Combine(TestEnv.Dir, "eventlog");
             Assert.True(TestEnv.Until(() => Directory.Exists(log) && Directory.GetFiles(log, "*.log", SearchOption.AllDirectories)
                 .Any(f => File.ReadAllText(f).Contains("Hardware monitor warning [Device: CPU Temperature value: 92  status: MIVOZA_WARNING]")), 10));
             TestEnv.SetDriver(9, 45);
             Assert.True(TestEnv.Until(() => TestEnv.Driver("1") == Led.Blue, 25));
-            Assert.True(started.Console.Saw("WHS_Notification_Cleared WHS_Notification_Warning CPU Temperature: CPU Temperature: 92"));
+            Assert.True(started.Console.Saw("WHS_NOTIFICATION_REMOVE WHS_WARNING CPU Temperature: CPU Temperature: 92"));
         }
 
         [Fact]
@@ -356,7 +356,7 @@ namespace Tests
         {
             TestEnv.SetDriver("button", 1);
             Assert.True(TestEnv.Until(() => started.Console.Saw(
-                "WHS_Notification_Configured WHS_Notification_Info One Button Backup Service: Backup is running"), 5));
+                "WHS_NOTIFICATION_ADD WHS_INFO One Button Backup Service: Backup is running"), 5));
         }
 
         [Fact]

@@ -16,18 +16,15 @@ namespace Microsoft.HomeServer.SDK.Interop.v1
 {
     public enum WHS_Notification_Type
     {
-        WHS_Notification_Configured,
-        WHS_Notification_Cleared
+        WHS_NOTIFICATION_ADD,
+        WHS_NOTIFICATION_REMOVE
     }
 
     public enum WHS_Notification_Severity
     {
-        WHS_Notification_Info,
-        WHS_Notification_Warning,
-        WHS_Notification_Critical,
-        WHS_INFO = WHS_Notification_Info,
-        WHS_WARNING = WHS_Notification_Warning,
-        WHS_ERROR = WHS_Notification_Critical
+        WHS_INFO,
+        WHS_WARNING,
+        WHS_ERROR
     }
 
     public enum WHSDiskStatus
@@ -62,7 +59,7 @@ namespace Microsoft.HomeServer.SDK.Interop.v1
         void PhysicalDiskChanged(IDiskInfo pDiskInfo);
         void NotificationChanged([In] string uniqueID, [In] WHS_Notification_Type type,
             [In] WHS_Notification_Severity severity, int isSuppressed,
-            [In] string textHeader, [In] string textDescription, string b, string c, string d);
+            [In] string textHeader, [In] string textDescription, string helpFilename, string helpSection, string helpLinkText);
         void BackupStateChanged(WHSBackupState State);
         void UserInfoChanged();
         void Disconnected();
@@ -89,7 +86,7 @@ namespace Microsoft.HomeServer.SDK.Interop.v1
         class Notice
         {
             public WHS_Notification_Severity Severity;
-            public string Header, Text, B, C, D;
+            public string Header, Text, HelpFilename, HelpSection, HelpLinkText;
         }
 
         static readonly object s_lock = new object();
@@ -103,13 +100,13 @@ namespace Microsoft.HomeServer.SDK.Interop.v1
         }
 
         public void AddNotification(string uniqueID, WHS_Notification_Severity severity, string header,
-            string description, string b, string c, string d)
+            string description, string helpFilename, string helpSection, string helpLinkText)
         {
             lock (s_lock)
-                s_notices[uniqueID] = new Notice { Severity = severity, Header = header, Text = description, B = b, C = c, D = d };
+                s_notices[uniqueID] = new Notice { Severity = severity, Header = header, Text = description, HelpFilename = helpFilename, HelpSection = helpSection, HelpLinkText = helpLinkText };
             Console.WriteLine("WHS console: added {0} [{1}] {2}: {3}", uniqueID, severity, header, description);
-            Tell(cb => cb.NotificationChanged(uniqueID, WHS_Notification_Type.WHS_Notification_Configured,
-                severity, 0, header, description, b, c, d));
+            Tell(cb => cb.NotificationChanged(uniqueID, WHS_Notification_Type.WHS_NOTIFICATION_ADD,
+                severity, 0, header, description, helpFilename, helpSection, helpLinkText));
         }
 
         public void RemoveNotification(string uniqueID)
@@ -122,8 +119,8 @@ namespace Microsoft.HomeServer.SDK.Interop.v1
                 s_notices.Remove(uniqueID);
             }
             Console.WriteLine("WHS console: cleared {0} [{1}] {2}: {3}", uniqueID, n.Severity, n.Header, n.Text);
-            Tell(cb => cb.NotificationChanged(uniqueID, WHS_Notification_Type.WHS_Notification_Cleared,
-                n.Severity, 0, n.Header, n.Text, n.B, n.C, n.D));
+            Tell(cb => cb.NotificationChanged(uniqueID, WHS_Notification_Type.WHS_NOTIFICATION_REMOVE,
+                n.Severity, 0, n.Header, n.Text, n.HelpFilename, n.HelpSection, n.HelpLinkText));
         }
 
         public void RegisterForNotifications(INotificationCallback callback)
