@@ -21,12 +21,7 @@ namespace TallaRia
         /// <summary>
         /// Set apart as -1 so it never collides with a real state counted from zero.
         /// </summary>
-        SS_LED_ERROR = -1,
-        LED_COLOR_STATUS_OFF = SS_LED_DARK,
-        LED_COLOR_STATUS_GREEN = SS_LED_BLUE,
-        LED_COLOR_STTAUS_ORANGE = SS_LED_PURPLE,
-        LED_COLOR_STATUS_RED = SS_LED_RED,
-        LED_COLOR_STATUS_BLUE = SS_LED_BLINKING_BLUE
+        SS_LED_ERROR = -1
     }
 
     public enum LEDBrightnessState

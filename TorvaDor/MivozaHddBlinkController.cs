@@ -53,7 +53,7 @@ namespace TorvaDor
                         m_LEDfunc.setHDDLED((HDDIndex)index, color);
                         if (stop.WaitOne(500))
                             break;
-                        m_LEDfunc.setHDDLED((HDDIndex)index, LEDColorState.LED_COLOR_STATUS_OFF);
+                        m_LEDfunc.setHDDLED((HDDIndex)index, LEDColorState.SS_LED_DARK);
                     } while (!stop.WaitOne(500));
                 });
                 m_blinkThread[index].IsBackground = true;

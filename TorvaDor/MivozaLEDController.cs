@@ -20,7 +20,7 @@ namespace TorvaDor
         }
 
         /// <summary>
-        /// Force set the hard disk LED healthy (GREEN)
+        /// Force set the hard disk LED healthy (BLUE)
         /// </summary>
         /// <param name="index">the index of led unit, 0~3</param>
         public void setHDDLedHealthy(int index)
@@ -34,10 +34,10 @@ namespace TorvaDor
             }
             // The int is cast straight to HDDIndex with no range check, so callers must keep to
             // valid slots.
-            m_LEDfunc.setHDDLED((HDDIndex)index, LEDColorState.LED_COLOR_STATUS_GREEN);
+            m_LEDfunc.setHDDLED((HDDIndex)index, LEDColorState.SS_LED_BLUE);
         }
         /// <summary>
-        /// Force set the hard disk LED uninitaled (ORANGE)
+        /// Force set the hard disk LED uninitaled (PURPLE)
         /// </summary>
         /// <param name="index">the index of led unit, 0~3</param>
         public void setHDDLedUnknow(int index)
@@ -47,7 +47,7 @@ namespace TorvaDor
             {
                 m_hdLedBlink.Stop(index);
             }
-            m_LEDfunc.setHDDLED((HDDIndex)index, LEDColorState.LED_COLOR_STTAUS_ORANGE);
+            m_LEDfunc.setHDDLED((HDDIndex)index, LEDColorState.SS_LED_PURPLE);
         }
         /// <summary>
         /// Force turn off the LED
@@ -60,7 +60,7 @@ namespace TorvaDor
             {
                 m_hdLedBlink.Stop(index);
             }
-            m_LEDfunc.setHDDLED((HDDIndex)index, LEDColorState.LED_COLOR_STATUS_OFF);
+            m_LEDfunc.setHDDLED((HDDIndex)index, LEDColorState.SS_LED_DARK);
         }
         /// <summary>
         /// Start the LED blink to warn the fail state of hard disk
@@ -77,7 +77,7 @@ namespace TorvaDor
 
             // Red here means blinking, handled by the blink controller; compare
             // setHDDLedShutdownFail for steady red.
-            m_hdLedBlink.Start(index, LEDColorState.LED_COLOR_STATUS_RED);
+            m_hdLedBlink.Start(index, LEDColorState.SS_LED_RED);
         }
         /// <summary>
         /// Force set the LED to fail state without blink means hard disk is remove when server is shutting down
@@ -92,10 +92,10 @@ namespace TorvaDor
 
             // Steady red, unlike setHDDLedFail, so the state holds while no blink thread is
             // running during shutdown.
-            m_LEDfunc.setHDDLED((HDDIndex)index, LEDColorState.LED_COLOR_STATUS_RED);
+            m_LEDfunc.setHDDLED((HDDIndex)index, LEDColorState.SS_LED_RED);
         }
         /// <summary>
-        /// Set the hard disk LED as processing state(ORANGE BLINK)
+        /// Set the hard disk LED as processing state (BLINKING PURPLE)
         /// </summary>
         /// <param name="index">the index of led unit, 0~3</param>
         public void setHDDLedProcessing(int index)
@@ -105,88 +105,88 @@ namespace TorvaDor
                 m_hdLedBlink.Stop(index);
             }
 
-            // Orange blinking means processing; steady orange from setHDDLedUnknow means
+            // Purple blinking means processing; steady purple from setHDDLedUnknow means
             // uninitialized.
-            m_hdLedBlink.Start(index, LEDColorState.LED_COLOR_STTAUS_ORANGE);
+            m_hdLedBlink.Start(index, LEDColorState.SS_LED_PURPLE);
         }
         /// <summary>
-        /// Set the Status LED as health state (GREEN)
+        /// Set the Status LED as health state (BLUE)
         /// </summary>
         public void setStatusLedHealthy()
         {
             // The status, power and backup LEDs have no blink state, so these setters write the
             // color directly.
-            m_LEDfunc.setStatusLED(LEDColorState.LED_COLOR_STATUS_GREEN);
+            m_LEDfunc.setStatusLED(LEDColorState.SS_LED_BLUE);
         }
         /// <summary>
         /// Set the Status LED as critical state (RED)
         /// </summary>
         public void setStatusLedCritical()
         {
-            m_LEDfunc.setStatusLED(LEDColorState.LED_COLOR_STATUS_RED);
+            m_LEDfunc.setStatusLED(LEDColorState.SS_LED_RED);
         }
         /// <summary>
-        /// Set the Status LED as uninitialed IP state (ORANGE)
+        /// Set the Status LED as uninitialed IP state (PURPLE)
         /// </summary>
         public void setStatusLedUnInitial()
         {
-            m_LEDfunc.setStatusLED(LEDColorState.LED_COLOR_STTAUS_ORANGE);
+            m_LEDfunc.setStatusLED(LEDColorState.SS_LED_PURPLE);
         }
         /// <summary>
-        /// Set the Status LED as ShutDown state (BLUE)
+        /// Set the Status LED as ShutDown state (BLINKING BLUE)
         /// </summary>
         public void setStatusLedShutdown()
         {
-            m_LEDfunc.setStatusLED(LEDColorState.LED_COLOR_STATUS_BLUE);
+            m_LEDfunc.setStatusLED(LEDColorState.SS_LED_BLINKING_BLUE);
         }
         /// <summary>
         /// Turn off the Status LED
         /// </summary>
         public void setStatusLedTurnOff()
         {
-            m_LEDfunc.setStatusLED(LEDColorState.LED_COLOR_STATUS_OFF);
+            m_LEDfunc.setStatusLED(LEDColorState.SS_LED_DARK);
         }
         /// <summary>
-        /// Set the Power LED as S0 state (GREEN)
+        /// Set the Power LED as S0 state (BLUE)
         /// </summary>
         public void setPowerLedS0()
         {
-            m_LEDfunc.setPowerLED(LEDColorState.LED_COLOR_STATUS_GREEN);
+            m_LEDfunc.setPowerLED(LEDColorState.SS_LED_BLUE);
         }
         /// <summary>
-        /// Set the Power LED as S3 state (BLUE)
+        /// Set the Power LED as S3 state (BLINKING BLUE)
         /// </summary>
         public void setPowerLedS3()
         {
-            m_LEDfunc.setPowerLED(LEDColorState.LED_COLOR_STATUS_BLUE);
+            m_LEDfunc.setPowerLED(LEDColorState.SS_LED_BLINKING_BLUE);
         }
         /// <summary>
         /// Turn off the Power LED
         /// </summary>
         public void setPowerLedTurnOff()
         {
-            m_LEDfunc.setPowerLED(LEDColorState.LED_COLOR_STATUS_OFF);
+            m_LEDfunc.setPowerLED(LEDColorState.SS_LED_DARK);
         }
         /// <summary>
-        /// Set the Backup LED as processing state (BLUE)
+        /// Set the Backup LED as processing state (BLINKING BLUE)
         /// </summary>
         public void setBackupLedProcessing()
         {
-            m_LEDfunc.setBackupLED(LEDColorState.LED_COLOR_STATUS_BLUE);
+            m_LEDfunc.setBackupLED(LEDColorState.SS_LED_BLINKING_BLUE);
         }
         /// <summary>
-        /// Set the Backup LED as complete state (GREEN)
+        /// Set the Backup LED as complete state (BLUE)
         /// </summary>
         public void setBackupLedComplete()
         {
-            m_LEDfunc.setBackupLED(LEDColorState.LED_COLOR_STATUS_GREEN);
+            m_LEDfunc.setBackupLED(LEDColorState.SS_LED_BLUE);
         }
         /// <summary>
         /// Turn off the Backup LED
         /// </summary>
         public void setBackupLedTurnOff()
         {
-            m_LEDfunc.setBackupLED(LEDColorState.LED_COLOR_STATUS_OFF);
+            m_LEDfunc.setBackupLED(LEDColorState.SS_LED_DARK);
         }
         /// <summary>
         /// Adjust the luminosity for all LED on chassis (dim/normal/bright)
