@@ -59,18 +59,18 @@ namespace TorvaDor
                 try
                 {                   
                     MivozaWMIObject wmiObj = new MivozaWMIObject();
-                    String location     = "" ;
-                    Object testObj              = null;
+                    String pnpDeviceID  = "" ;
+                    Object locationInfo = null;
                     do
                     {
-                        location = (String)wmiObj.getWMIAttributeByID("root\\CIMV2", "Win32_DiskDrive",
+                        pnpDeviceID = (String)wmiObj.getWMIAttributeByID("root\\CIMV2", "Win32_DiskDrive",
                                                               "PNPDeviceID", "DeviceID", query);
                                             
                         // GetValue returns null when the key is absent and the int 0 when the
                         // value is absent. Neither is a string, so both count as not ready yet and
                         // the loop retries.
-                        testObj = Microsoft.Win32.Registry.GetValue("HKEY_LOCAL_MACHINE\\SYSTEM\\ControlSet001\\Enum\\" + location , "LocationInformation", 0);
-                        PInvoke.OutputDebugString(String.Format("query port!-{0};{1};{2}",query,testObj,location));
+                        locationInfo = Microsoft.Win32.Registry.GetValue("HKEY_LOCAL_MACHINE\\SYSTEM\\ControlSet001\\Enum\\" + pnpDeviceID , "LocationInformation", 0);
+                        PInvoke.OutputDebugString(String.Format("query port!-{0};{1};{2}",query,locationInfo,pnpDeviceID));
                     
                         //Limit the query loop count to 20.
                         if (queryCount > 20)
@@ -83,11 +83,11 @@ namespace TorvaDor
                         // The check runs before this increment, so the loop does up to 22 lookups
                         // with 20 one-second waits (about 20 s) before giving up.
                         queryCount++;
-                    } while (!(testObj is string)) ;
+                    } while (!(locationInfo is string)) ;
                      
                     // When the loop gave up, portStr stays empty and the switch maps it to -1.
-                    if (testObj is string)
-                        portStr = (string)testObj;
+                    if (locationInfo is string)
+                        portStr = (string)locationInfo;
                     else
                         portStr = "";
                 }
@@ -129,7 +129,7 @@ namespace TorvaDor
         }
 
         /// <summary>
-        /// A missing disk has no device to query, so this uses the bay saved by recoerdHDDPortNum
+        /// A missing disk has no device to query, so this uses the bay saved by recordHDDPortNum
         /// under "HDDInfo", keyed by system name. Empty or non-numeric text gives -1.
         /// </summary>
         private int getDiskLocRecOnMiss( String sysName )
@@ -272,7 +272,7 @@ namespace TorvaDor
         /// <summary>
         /// Skipped until setup is done. The saved bays are what getDiskLocRecOnMiss reads later.
         /// </summary>
-        private void recoerdHDDPortNum()
+        private void recordHDDPortNum()
         {
             if (!m_initialized)
                 return;
@@ -460,7 +460,7 @@ namespace TorvaDor
             }
 
             lightStopedHddLED();
-            recoerdHDDPortNum();
+            recordHDDPortNum();
             m_serverBackupHandle.pollingStop();                    
         }
 

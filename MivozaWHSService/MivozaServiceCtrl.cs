@@ -27,7 +27,7 @@ namespace TorvaDor
 
         #region Private Static Variable
 
-        private static MivozaServiceCtrl        m_hwMonitor            = null;
+        private static MivozaServiceCtrl        m_instance             = null;
         
         #endregion
         #region Public Method
@@ -43,7 +43,7 @@ namespace TorvaDor
             m_ledCtrl               = new MivozaLEDController();
             // getInstance stores the instance only after this constructor returns, so this reset
             // does not undo it.
-            m_hwMonitor             = null;
+            m_instance              = null;
             m_started               = false;
 
             //Relate the alert notification manager to the HW monitors
@@ -172,10 +172,10 @@ namespace TorvaDor
         /// </summary>
         public static MivozaServiceCtrl getInstance()
         {
-            if (m_hwMonitor == null)            
-                m_hwMonitor = new MivozaServiceCtrl();
+            if (m_instance == null)            
+                m_instance = new MivozaServiceCtrl();
             
-            return m_hwMonitor;
+            return m_instance;
         }
 
         #endregion

@@ -16,7 +16,7 @@ namespace TorvaDor
 
         // Required for getting, setting, masking, etc.
         //
-        TallaRia.MivozaLEDApi m_ledAp1 = new TallaRia.MivozaLEDApi();
+        TallaRia.MivozaLEDApi m_ledApi = new TallaRia.MivozaLEDApi();
 
         /// <summary>Main constructor for the monitor service.</summary>
         public MivozaSysMonitorService()
@@ -86,7 +86,7 @@ namespace TorvaDor
 
             // The number is cast without a range check, so any stored value reaches the hardware
             // call.
-            m_ledAp1.setLEDBrightness((TallaRia.LEDBrightnessState)LED_BRIGHT);
+            m_ledApi.setLEDBrightness((TallaRia.LEDBrightnessState)LED_BRIGHT);
         }
         #endregion Manage LED brightness in registry
 
@@ -142,17 +142,17 @@ namespace TorvaDor
             {
                 // On suspend, brightness is read before the HDD LEDs are changed. It is kept only
                 // in memory and not written to the registry.
-                LED_BRIGHT = (int)(m_ledAp1.getLEDBrightness());
+                LED_BRIGHT = (int)(m_ledApi.getLEDBrightness());
                 // Each of the HDD indexes 0 to 3 gets LEDColorState 0.
                 for (int i = 0; i < 4; i++)
-                { m_ledAp1.setHDDLED((TallaRia.HDDIndex)i, (TallaRia.LEDColorState)0); }
+                { m_ledApi.setHDDLED((TallaRia.HDDIndex)i, (TallaRia.LEDColorState)0); }
 
                 MivozaServiceCtrl servctrl = MivozaServiceCtrl.getInstance();
                 servctrl.monitorSuspend();
             }
             else if (powerStatus == PowerBroadcastStatus.ResumeAutomatic)
             {
-                m_ledAp1.setLEDBrightness((TallaRia.LEDBrightnessState)LED_BRIGHT);
+                m_ledApi.setLEDBrightness((TallaRia.LEDBrightnessState)LED_BRIGHT);
 
                 MivozaServiceCtrl servctrl = MivozaServiceCtrl.getInstance();
                 servctrl.monitorResume();
@@ -167,9 +167,9 @@ namespace TorvaDor
             // Here the HDD LEDs are set before brightness is read, the reverse of the suspend
             // order. The saved value is the one read afterwards.
             for (int i = 0; i < 4; i++)
-            { m_ledAp1.setHDDLED((TallaRia.HDDIndex)i, (TallaRia.LEDColorState)0); }
+            { m_ledApi.setHDDLED((TallaRia.HDDIndex)i, (TallaRia.LEDColorState)0); }
 
-            LED_BRIGHT = (int)(m_ledAp1.getLEDBrightness());
+            LED_BRIGHT = (int)(m_ledApi.getLEDBrightness());
             // Only shutdown persists the brightness for the next OnStart.
             setLEDBrightness_to_REG();
 

@@ -134,9 +134,9 @@ namespace TorvaDor
             {
                 String sysString = String.Format("Alex--PhysicalDiskChanged--(exception/removed) -m_addStarted == true / WHSDiskStatus.WHS_DISK_REMOVED");
                 PInvoke.OutputDebugString(sysString);
-                MivozaDiskData miss = diskManager.getDiskDataBySysName(pDiskInfo.SystemName);
+                MivozaDiskData disk = diskManager.getDiskDataBySysName(pDiskInfo.SystemName);
 
-                if ((miss != null) && (miss.port == m_procTemp.port))
+                if ((disk != null) && (disk.port == m_procTemp.port))
                 {
                     m_addStarted = false;
                 }
@@ -145,9 +145,9 @@ namespace TorvaDor
             {
                 String sysString = String.Format("Alex--PhysicalDiskChanged--(exception/missing) -m_addStarted == true / WHSDiskStatus.WHS_DISK_MISSING");
                 PInvoke.OutputDebugString(sysString);
-                MivozaDiskData nothing = diskManager.getDiskDataBySysName(pDiskInfo.SystemName);
+                MivozaDiskData disk = diskManager.getDiskDataBySysName(pDiskInfo.SystemName);
 
-                if ((nothing != null) && (nothing.port == m_procTemp.port))
+                if ((disk != null) && (disk.port == m_procTemp.port))
                 {
                     m_rmStarted = false;
                 }

@@ -26,7 +26,7 @@ namespace TorvaDor
         /// These counters track only non-ignored ERROR and WARNING entries in m_notifyTable. INFO
         /// entries are never counted.
         /// </summary>
-        private int m_errorConut = 0, m_warningCount = 0;
+        private int m_errorCount = 0, m_warningCount = 0;
 
         private void addAlertByStatus(WHS_Notification_Severity notifySeverity)
         {
@@ -36,7 +36,7 @@ namespace TorvaDor
             {
                 if (notifySeverity == WHS_Notification_Severity.WHS_ERROR)
                 {
-                    m_errorConut++;
+                    m_errorCount++;
                 }
                 else if (notifySeverity == WHS_Notification_Severity.WHS_WARNING)
                 {
@@ -50,7 +50,7 @@ namespace TorvaDor
             {
                 if (notifySeverity == WHS_Notification_Severity.WHS_ERROR)
                 {
-                    m_errorConut--;
+                    m_errorCount--;
                 }
                 else if (notifySeverity == WHS_Notification_Severity.WHS_WARNING)
                 {
@@ -115,7 +115,7 @@ namespace TorvaDor
         /// <returns>the error count</returns>
         public int getErrorCount()
         {
-            return m_errorConut;
+            return m_errorCount;
         }
         /// <summary>
         /// Getter function for checking warning count
