@@ -77,11 +77,10 @@ namespace MivozaRecApi
         public RegistryKey RegistryBaseInit(string path)
         {
             RegistryKey regkey = null;
-            String strSub = path;
             String[] path1;
             RegistryKey pathCheck;
             pathCheck = null;
-            path1 = strSub.Split('\\');
+            path1 = path.Split('\\');
             RegistryKey basereg;
             basereg = null;
             try

@@ -53,7 +53,7 @@ namespace TorvaDor
             {
                 // Each '?' becomes '.' and the result is upper-cased, so "\\?\ide" becomes
                 // "\\.\IDE" before it is matched against the WMI DeviceID.
-                String query = devicePath.Replace('?', (char)0x2E).ToUpper() ;
+                String query = devicePath.Replace('?', '.').ToUpper() ;
                 int queryCount = 0;
                 
                 try
@@ -97,7 +97,7 @@ namespace TorvaDor
                 {
                     // A WMI or registry error leaves portStr empty, so the port comes out as -1.
                     PInvoke.OutputDebugString(e.ToString());
-                    EventLog.WriteEntry("DiskManager", e.ToString(), EventLogEntryType.Information, 123, (Int16)0);
+                    EventLog.WriteEntry("DiskManager", e.ToString(), EventLogEntryType.Information, 123, 0);
                 }
 
                 // Only "0" to "3" are accepted, matching the four bays driven by the fixed loops
@@ -147,7 +147,7 @@ namespace TorvaDor
             catch (FormatException e)
             {
                 PInvoke.OutputDebugString(e.ToString());
-                EventLog.WriteEntry("DiskManager", e.ToString(), EventLogEntryType.Information, 123, (Int16)0);
+                EventLog.WriteEntry("DiskManager", e.ToString(), EventLogEntryType.Information, 123, 0);
             }
             return port ;
         }

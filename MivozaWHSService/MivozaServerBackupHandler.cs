@@ -44,7 +44,7 @@ namespace TorvaDor
             {
                 MivozaServerBackupLinstener listener = new MivozaServerBackupLinstener();
                 MivozaWMIObject wmiObj = new MivozaWMIObject();
-                String devID = devicePath.Replace('?', (char)0x2E).ToUpper();
+                String devID = devicePath.Replace('?', '.').ToUpper();
                 String path = wmiObj.getDriveLetterByDeviceID(devID);
                 listener.linstenStart( port, path, devID );
 
@@ -98,7 +98,7 @@ namespace TorvaDor
                         {
                             // An empty path or "C:" counts as not yet resolved, so the letter is
                             // looked up again on each pass.
-                            String devID = m_linsterList[index].getDevicePath().Replace('?', (char)0x2E).ToUpper();
+                            String devID = m_linsterList[index].getDevicePath().Replace('?', '.').ToUpper();
                             String path = wmiObj.getDriveLetterByDeviceID(devID);
                             m_linsterList[index].setPath(path);
                         }
@@ -146,8 +146,7 @@ namespace TorvaDor
         
         public void pollingStart()
         {
-            String str = String.Format("polling - m_thread{0}", m_thread);
-            PInvoke.OutputDebugString(str);
+            PInvoke.OutputDebugString(String.Format("polling - m_thread{0}", m_thread));
 
             // Only one polling thread at a time. A call while one exists does nothing.
             if (m_thread == null)

@@ -143,9 +143,9 @@ namespace TorvaDor
                 // On suspend, brightness is read before the HDD LEDs are changed. It is kept only
                 // in memory and not written to the registry.
                 LED_BRIGHT = (int)(m_ledApi.getLEDBrightness());
-                // Each of the HDD indexes 0 to 3 gets LEDColorState 0.
+                // Each of the HDD LEDs 0 to 3 is turned dark.
                 for (int i = 0; i < 4; i++)
-                { m_ledApi.setHDDLED((TallaRia.HDDIndex)i, (TallaRia.LEDColorState)0); }
+                { m_ledApi.setHDDLED((TallaRia.HDDIndex)i, TallaRia.LEDColorState.SS_LED_DARK); }
 
                 MivozaServiceCtrl servctrl = MivozaServiceCtrl.getInstance();
                 servctrl.monitorSuspend();
@@ -167,7 +167,7 @@ namespace TorvaDor
             // Here the HDD LEDs are set before brightness is read, the reverse of the suspend
             // order. The saved value is the one read afterwards.
             for (int i = 0; i < 4; i++)
-            { m_ledApi.setHDDLED((TallaRia.HDDIndex)i, (TallaRia.LEDColorState)0); }
+            { m_ledApi.setHDDLED((TallaRia.HDDIndex)i, TallaRia.LEDColorState.SS_LED_DARK); }
 
             LED_BRIGHT = (int)(m_ledApi.getLEDBrightness());
             // Only shutdown persists the brightness for the next OnStart.

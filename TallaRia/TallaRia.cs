@@ -37,7 +37,7 @@ namespace TallaRia
         /// </summary>
         public uint SS_LED_BRIGHTNESS(int x)
         {
-            return 33280 + ((uint)(x));
+            return SS_LED_BRIGHTNESS_0 + (uint)x;
         }
     }
 
@@ -234,7 +234,7 @@ namespace TallaRia
 		        case tag_sensor_location.SL_LED_HDD_2:
 		        // The HDD locations are assumed to follow one another, with HDD 0 at value 2; for
 		        // example, a location value of 4 is shown as "HDD LED2".
-		        case tag_sensor_location.SL_LED_HDD_3:             return string.Format("HDD LED{0}", (uint)ss_location - 2u);
+		        case tag_sensor_location.SL_LED_HDD_3:             return string.Format("HDD LED{0}", ss_location - tag_sensor_location.SL_LED_HDD_0);
 		        case tag_sensor_location.SL_LED_BRIGHTNESS:        return string.Format("Brightness");
 
 		        case tag_sensor_location.SL_FAN_TACH_BOTTOM:       return string.Format("Fan1 tach");
@@ -260,7 +260,6 @@ namespace TallaRia
 
         public string SensorStatusName(uint ss_status)
         {
-            tag_sensor_status tss = new tag_sensor_status();
 	        if (ss_status >= tag_sensor_status.SS_SI_THRESHOLD)
 	        {
                 switch (ss_status)

@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 
 namespace TallaRia
 {
-    #region define HWAPI data structure and enum(P1)
+    #region define HWAPI data structure and enum
     /// <summary>
     /// The native library takes this as a plain integer, so members keep their declared order;
     /// adding one between existing members shifts every later value.

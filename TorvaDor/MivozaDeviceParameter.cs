@@ -52,11 +52,9 @@ namespace TorvaDor
         /// <returns>the modify string without symbols of brace</returns>
         public string genGUID(string OriGUID)
         {
-            string trimStr = "{}";
             // Trim removes braces only at the ends, for example "{A1-B2}" becomes "A1-B2". Inner
             // braces are kept.
-            string strGUID = OriGUID.Trim(trimStr.ToCharArray());
-            return strGUID;
+            return OriGUID.Trim('{', '}');
         }
         /// <summary>
         /// Create sensor data object by sensor type defined by TallaRia

@@ -127,8 +127,7 @@ namespace TorvaDor
         }
         public int getNotifyCount()
         {
-            int count = m_notifyTable.Count;
-            return count;
+            return m_notifyTable.Count;
         }
         /// <summary>
         /// Checking if the notification is exist.

@@ -54,7 +54,7 @@ namespace TorvaDor
             {
                 // Physical DeviceID values contain backslashes, so the caller passes the same
                 // escaped device path the query reports, compared exactly.
-                if (m["DeviceID"].Equals((string)deviceID))
+                if (m["DeviceID"].Equals(deviceID))
                 {
                     // Only the first partition and its first logical disk are used. A disk whose
                     // first partition has no drive letter yields an empty string, even if a later
@@ -147,9 +147,8 @@ namespace TorvaDor
         /// <returns>WMI attribute</returns>
         public object getWMIAttribute(string modualName, string attributeName)
         {
-            string strRoot = "";
             // An empty root falls through to the searcher's default namespace.
-            return getWMIAttribute(strRoot, modualName, attributeName);
+            return getWMIAttribute("", modualName, attributeName);
         }
         public List<object> getWMIAttributeList(string root, string modualName, string attributeName)
         {
@@ -175,8 +174,7 @@ namespace TorvaDor
         }
         public List<object> getWMIAttributeList(string modualName, string attributeName) 
         {
-            string strRoot = "";
-            return getWMIAttributeList(strRoot, modualName, attributeName);
+            return getWMIAttributeList("", modualName, attributeName);
         }
         /// <summary>
         /// Using the method of WMI Class object
