@@ -326,11 +326,11 @@ namespace TorvaDor
         private Boolean queryIsOObeInProgress()
         {
             Boolean stat = false;
-            MivozaRecInterface rec = new MivozaRegApi();
+            MivozaRegApi rec = new MivozaRegApi();
             try
             {
-                RegistryKey RootKey = ((MivozaRegApi)rec).RegistryBaseInit(MivozaRegistryDef.MIVOZA_WINDOWS_HOMESERVER_ROOT);
-                String progressStr = (String)((MivozaRegApi)rec).ReadValue(RootKey, MivozaRegistryDef.MIVOZA_WINDOWS_INSTALL_KEY_SECTION,
+                RegistryKey RootKey = rec.RegistryBaseInit(MivozaRegistryDef.MIVOZA_WINDOWS_HOMESERVER_ROOT);
+                String progressStr = (String)rec.ReadValue(RootKey, MivozaRegistryDef.MIVOZA_WINDOWS_INSTALL_KEY_SECTION,
                                                           MivozaRegistryDef.MIVOZA_WINDOWS_HOMESERVER_OOBE_PROGESS_KEY_NAME);
 
                 // Only the exact text "0" means no setup is in progress. Any other text counts as
@@ -358,11 +358,11 @@ namespace TorvaDor
         private Boolean queryIsInitStarted()
         {
             Boolean stat = false;
-            MivozaRecInterface rec = new MivozaRegApi();
+            MivozaRegApi rec = new MivozaRegApi();
             try
             {
-                RegistryKey RootKey = ((MivozaRegApi)rec).RegistryBaseInit(MivozaRegistryDef.MIVOZA_WINDOWS_HOMESERVER_ROOT);
-                String oobeFlag = (String)((MivozaRegApi)rec).ReadValue(RootKey, MivozaRegistryDef.MIVOZA_WINDOWS_INSTALL_KEY_SECTION,
+                RegistryKey RootKey = rec.RegistryBaseInit(MivozaRegistryDef.MIVOZA_WINDOWS_HOMESERVER_ROOT);
+                String oobeFlag = (String)rec.ReadValue(RootKey, MivozaRegistryDef.MIVOZA_WINDOWS_INSTALL_KEY_SECTION,
                                                           MivozaRegistryDef.MIVOZA_WINDOWS_HOMESERVER_OOBE_KEY_NAME);
 
                 // "1" or "2" means setup has started. queryIsOObeInitialized treats "0" as
@@ -391,12 +391,12 @@ namespace TorvaDor
         private Boolean queryIsOObeInitialized()
         {
             Boolean stat = false;
-            MivozaRecInterface rec = new MivozaRegApi();
+            MivozaRegApi rec = new MivozaRegApi();
 
             try
             {
-                RegistryKey RootKey = ((MivozaRegApi)rec).RegistryBaseInit(MivozaRegistryDef.MIVOZA_WINDOWS_HOMESERVER_ROOT);
-                String oobeFlag = (String)((MivozaRegApi)rec).ReadValue(RootKey, MivozaRegistryDef.MIVOZA_WINDOWS_INSTALL_KEY_SECTION,
+                RegistryKey RootKey = rec.RegistryBaseInit(MivozaRegistryDef.MIVOZA_WINDOWS_HOMESERVER_ROOT);
+                String oobeFlag = (String)rec.ReadValue(RootKey, MivozaRegistryDef.MIVOZA_WINDOWS_INSTALL_KEY_SECTION,
                                                           MivozaRegistryDef.MIVOZA_WINDOWS_HOMESERVER_OOBE_KEY_NAME);
 
                 // Only "0" counts as setup complete.

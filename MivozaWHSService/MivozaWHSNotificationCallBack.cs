@@ -187,8 +187,8 @@ namespace TorvaDor
 
                 bool isInitialized = false;
 
-                // diskManager is dereferenced at 156 and 165 before this null check, so the check
-                // does not protect those calls.
+                // diskManager is dereferenced above, for the backup handler, and in the debug line
+                // below, so this null check protects neither call.
                 if (diskManager != null)
                 {
                     isInitialized = true;
