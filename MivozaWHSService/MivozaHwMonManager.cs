@@ -22,24 +22,24 @@ namespace TorvaDor
 
         /// <summary>
         /// The order of the entries is the index contract used in hwStatusMoniting. For example,
-        /// index 1 is FAN_BOTTOM_HANTLE and index 10 is VOLTAGE_AUX, so any insertion shifts every
+        /// index 1 is FANBOTTOM and index 10 is VAUX, so any insertion shifts every
         /// later index.
         /// </summary>
         private void sensorDataListInitialize()
         {
             MivozaDeviceDataFactory dataFactory = new MivozaDeviceDataFactory();
 
-            m_hwmDataList.Add(dataFactory.createSensorData(MivozaSensorDef.FAN_CPU));
-            m_hwmDataList.Add(dataFactory.createSensorData(MivozaSensorDef.FAN_BOTTOM_HANTLE));
-            m_hwmDataList.Add(dataFactory.createSensorData(MivozaSensorDef.FAN_BOTTOM_HANTLE_2));
-            m_hwmDataList.Add(dataFactory.createSensorData(MivozaSensorDef.TEMP_CPU));
-            m_hwmDataList.Add(dataFactory.createSensorData(MivozaSensorDef.TEMP_BACKPLANE));
-            m_hwmDataList.Add(dataFactory.createSensorData(MivozaSensorDef.VOLTAGE_VCCP));
-            m_hwmDataList.Add(dataFactory.createSensorData(MivozaSensorDef.VOLTAGE_1_8_V));
-            m_hwmDataList.Add(dataFactory.createSensorData(MivozaSensorDef.VOLTAGE_3_3_V));
-            m_hwmDataList.Add(dataFactory.createSensorData(MivozaSensorDef.VOLTAGE_1_5_CORE));
-            m_hwmDataList.Add(dataFactory.createSensorData(MivozaSensorDef.VOLTAGE_5_V));
-            m_hwmDataList.Add(dataFactory.createSensorData(MivozaSensorDef.VOLTAGE_AUX));
+            m_hwmDataList.Add(dataFactory.createSensorData(MivozaSensorDef.FANUPPER));
+            m_hwmDataList.Add(dataFactory.createSensorData(MivozaSensorDef.FANBOTTOM));
+            m_hwmDataList.Add(dataFactory.createSensorData(MivozaSensorDef.FANBOTTOM2));
+            m_hwmDataList.Add(dataFactory.createSensorData(MivozaSensorDef.TEMPCPU));
+            m_hwmDataList.Add(dataFactory.createSensorData(MivozaSensorDef.TEMPBACKPLANE));
+            m_hwmDataList.Add(dataFactory.createSensorData(MivozaSensorDef.VCCP));
+            m_hwmDataList.Add(dataFactory.createSensorData(MivozaSensorDef.V18));
+            m_hwmDataList.Add(dataFactory.createSensorData(MivozaSensorDef.V33));
+            m_hwmDataList.Add(dataFactory.createSensorData(MivozaSensorDef.V15CORE));
+            m_hwmDataList.Add(dataFactory.createSensorData(MivozaSensorDef.V5));
+            m_hwmDataList.Add(dataFactory.createSensorData(MivozaSensorDef.VAUX));
             
         }
 
@@ -92,7 +92,7 @@ namespace TorvaDor
         }
 
         /// <summary>
-        /// Indices 0 (FAN_CPU) and 2 (FAN_BOTTOM_HANTLE_2) are created but never polled here.
+        /// Indices 0 (FANUPPER) and 2 (FANBOTTOM2) are created but never polled here.
         /// </summary>
         private void hwStatusMoniting()
         {

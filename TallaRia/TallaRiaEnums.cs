@@ -43,33 +43,22 @@ namespace TallaRia
     }
 
     /// <summary>
-    /// The sensors the service polls; the display strings and the hardware monitor name the same
-    /// sensor differently, so each pair is one value.
+    /// The sensors the service polls. Each name is also the sensor's alert key.
     /// </summary>
     public enum MivozaSensorDef
     {
-        FAN_CPU,
-        FANUPPER = FAN_CPU,
-        FAN_BOTTOM_HANTLE,
-        FANBOTTOM = FAN_BOTTOM_HANTLE,
-        FAN_BOTTOM_HANTLE_2,
+        FANUPPER,
+        FANBOTTOM,
+        FANBOTTOM2,
         TEMPSYS,
-        TEMP_CPU,
-        TEMPCPU = TEMP_CPU,
-        TEMP_BACKPLANE,
-        TEMPBACKPLANE = TEMP_BACKPLANE,
-        VOLTAGE_VCCP,
-        VCCP = VOLTAGE_VCCP,
-        VOLTAGE_1_8_V,
-        V18 = VOLTAGE_1_8_V,
-        VOLTAGE_3_3_V,
-        V33 = VOLTAGE_3_3_V,
-        VOLTAGE_1_5_CORE,
-        V15CORE = VOLTAGE_1_5_CORE,
-        VOLTAGE_5_V,
-        V5 = VOLTAGE_5_V,
-        VOLTAGE_AUX,
-        VAUX = VOLTAGE_AUX
+        TEMPCPU,
+        TEMPBACKPLANE,
+        VCCP,
+        V18,
+        V33,
+        V15CORE,
+        V5,
+        VAUX
     }
 
     public enum HDDIndex

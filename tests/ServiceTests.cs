@@ -99,15 +99,15 @@ namespace Tests
         {
             var expected = new Dictionary<MivozaSensorDef, string>
             {
-                { MivozaSensorDef.FAN_BOTTOM_HANTLE, "System Fan, Fan Sensor" },
-                { MivozaSensorDef.TEMP_CPU, "CPU Temperature, Thermal Sensor" },
-                { MivozaSensorDef.TEMP_BACKPLANE, "Backplane Temperature, Thermal Sensor" },
-                { MivozaSensorDef.VOLTAGE_VCCP, "CPU Core Voltage (Vccp), Voltage Sensor" },
-                { MivozaSensorDef.VOLTAGE_1_8_V, "1.8V Voltage, Voltage Sensor" },
-                { MivozaSensorDef.VOLTAGE_3_3_V, "3.3V Voltage, Voltage Sensor" },
-                { MivozaSensorDef.VOLTAGE_1_5_CORE, "1.5V Core Voltage, Voltage Sensor" },
-                { MivozaSensorDef.VOLTAGE_5_V, "5V Voltage, Voltage Sensor" },
-                { MivozaSensorDef.VOLTAGE_AUX, "Standby Voltage (AUX), Voltage Sensor" },
+                { MivozaSensorDef.FANBOTTOM, "System Fan, Fan Sensor" },
+                { MivozaSensorDef.TEMPCPU, "CPU Temperature, Thermal Sensor" },
+                { MivozaSensorDef.TEMPBACKPLANE, "Backplane Temperature, Thermal Sensor" },
+                { MivozaSensorDef.VCCP, "CPU Core Voltage (Vccp), Voltage Sensor" },
+                { MivozaSensorDef.V18, "1.8V Voltage, Voltage Sensor" },
+                { MivozaSensorDef.V33, "3.3V Voltage, Voltage Sensor" },
+                { MivozaSensorDef.V15CORE, "1.5V Core Voltage, Voltage Sensor" },
+                { MivozaSensorDef.V5, "5V Voltage, Voltage Sensor" },
+                { MivozaSensorDef.VAUX, "Standby Voltage (AUX), Voltage Sensor" },
             };
             MivozaDeviceDataFactory factory = new MivozaDeviceDataFactory();
             var sensors = expected.Keys.Select(factory.createSensorData).ToList();
@@ -138,7 +138,7 @@ namespace Tests
         public void AnAlertFiredAgainTakesItsNewSeverityAndValue()
         {
             MivozaAlertNotificationManager alerts = new MivozaAlertNotificationManager(new WHSInfoClass());
-            MivozaSensorData cpu = new MivozaDeviceDataFactory().createSensorData(MivozaSensorDef.TEMP_CPU);
+            MivozaSensorData cpu = new MivozaDeviceDataFactory().createSensorData(MivozaSensorDef.TEMPCPU);
             alerts.addAlertData(cpu.guid, WHS_Notification_Severity.WHS_WARNING, "CPU Temperature", "CPU Temperature: 92", false);
             cpu.monitorValue = 96;
             alerts.fireAlertNotification(cpu.guid, WHS_Notification_Severity.WHS_ERROR, cpu);
