@@ -173,7 +173,7 @@ namespace TorvaDor
                     if (disk.SystemId.ToString() == info.SystemName && disk.IsExternal != true )
                     {
                         MivozaDeviceDataFactory    factory = new MivozaDeviceDataFactory();
-                        int                     port = (info.Status == WHSDiskStatus.MissingDrive) ? getDiskLocRecOnMiss(info.SystemName) : getDiskLocation(info.DevicePath);
+                        int                     port = (info.Status == WHSDiskStatus.WHS_DISK_MISSING) ? getDiskLocRecOnMiss(info.SystemName) : getDiskLocation(info.DevicePath);
                         MivozaDiskData diskData = factory.createDiskData(port, info);
                         m_diskDataList.Add(diskData);
                         break;
@@ -192,18 +192,18 @@ namespace TorvaDor
                 return;
 
             switch (data.status) {
-                case WHSDiskStatus.BadDrive:
-                case WHSDiskStatus.TooManyErrors:                
-                case WHSDiskStatus.MissingDrive:                
+                case WHSDiskStatus.WHS_DISK_FAILED:
+                case WHSDiskStatus.WHS_DISK_FAILING:                
+                case WHSDiskStatus.WHS_DISK_MISSING:                
                     m_ledCtrl.setHDDLedFail(data.port);
                     break;
                 
-                case WHSDiskStatus.GoodDrive:
-                case WHSDiskStatus.FixingErrors:
+                case WHSDiskStatus.WHS_DISK_HEALTHY:
+                case WHSDiskStatus.WHS_DISK_INITIALIZED:
                     m_ledCtrl.setHDDLedHealthy(data.port);
                     break;
                     
-                case WHSDiskStatus.Available:
+                case WHSDiskStatus.WHS_DISK_UNKNOWN:
                     m_ledCtrl.setHDDLedUnknow(data.port);
                     break;
                     
@@ -233,14 +233,14 @@ namespace TorvaDor
         }
 
         /// <summary>
-        /// An Available disk that holds a server backup shows healthy instead of the unknown
-        /// pattern. getLinstener returns null when no listener exists for that bay.
+        /// A disk not yet added (unknown) that holds a server backup shows healthy instead of the
+        /// unknown pattern. getLinstener returns null when no listener exists for that bay.
         /// </summary>
         private void lightInitializedHddLED()
         {
             for (int index = 0; index < m_diskDataList.Count; index++)
             {
-                if (m_diskDataList[index].status == WHSDiskStatus.Available &&
+                if (m_diskDataList[index].status == WHSDiskStatus.WHS_DISK_UNKNOWN &&
                     m_serverBackupHandle.getLinstener(m_diskDataList[index].port) != null &&
                     m_serverBackupHandle.getLinstener(m_diskDataList[index].port).getIsServerBackup() )
                 {
@@ -260,9 +260,9 @@ namespace TorvaDor
             for (int index = 0; index < m_diskDataList.Count; index++)
             {
                 WHSDiskStatus stat = m_diskDataList[index].status;
-                if (stat == WHSDiskStatus.BadDrive ||
-                    stat == WHSDiskStatus.TooManyErrors ||
-                    stat == WHSDiskStatus.MissingDrive )
+                if (stat == WHSDiskStatus.WHS_DISK_FAILED ||
+                    stat == WHSDiskStatus.WHS_DISK_FAILING ||
+                    stat == WHSDiskStatus.WHS_DISK_MISSING )
                 {
                     m_ledCtrl.setHDDLedShutdownFail( m_diskDataList[index].port );
                 }
@@ -583,7 +583,7 @@ namespace TorvaDor
                 originalStat = changed.status;
 
                 // A missing or spun-down disk cannot be located, so it keeps its stored bay.
-                if ( changedDiskStat == WHSDiskStatus.MissingDrive ||
+                if ( changedDiskStat == WHSDiskStatus.WHS_DISK_MISSING ||
                      changedDiskStat == WHSDiskStatus.SpunDown ) 
                     changedPort = originalPort ;                
                 else
@@ -595,17 +595,17 @@ namespace TorvaDor
 
                 switch (changedDiskStat)
                 {
-                    case WHSDiskStatus.GoodDrive:
-                    case WHSDiskStatus.FixingErrors:
-                    case WHSDiskStatus.BadDrive:
-                    case WHSDiskStatus.TooManyErrors:
+                    case WHSDiskStatus.WHS_DISK_HEALTHY:
+                    case WHSDiskStatus.WHS_DISK_INITIALIZED:
+                    case WHSDiskStatus.WHS_DISK_FAILED:
+                    case WHSDiskStatus.WHS_DISK_FAILING:
                         lock (changed)
                         {
                             // A missing disk that returns on another bay swaps bays with any entry
                             // already there. For example, a disk missing from bay 1 returning on
                             // bay 3 moves the bay-3 entry to bay 1. With no such entry, the old
                             // bay LED is turned off.
-                            if (changed.status == WHSDiskStatus.MissingDrive && changed.port != changedPort)
+                            if (changed.status == WHSDiskStatus.WHS_DISK_MISSING && changed.port != changedPort)
                             {
                                 var oldDisk = getDiskDataByPort(changedPort);
                                 if(oldDisk == null)
@@ -625,7 +625,7 @@ namespace TorvaDor
                         lightSingleHddLEDByStat(changed);
                         break;
 
-                    case WHSDiskStatus.Available:
+                    case WHSDiskStatus.WHS_DISK_UNKNOWN:
                         lock (changed)
                         {
                             changed.status = changedDiskStat;
@@ -635,7 +635,7 @@ namespace TorvaDor
                         lightSingleHddLEDByStat(changed);
                         break;
 
-                    case WHSDiskStatus.MissingDrive:
+                    case WHSDiskStatus.WHS_DISK_MISSING:
                         lock (changed)
                         {
                             changed.status = changedDiskStat;
@@ -649,16 +649,16 @@ namespace TorvaDor
                             changed.status = changedDiskStat;
                         }
                         lightSingleHddLEDByStat(changed);
-                        // After turning the LED off, an entry that was Available or Missing is
-                        // dropped from the list, and an Available one also loses its backup
+                        // After turning the LED off, an entry that was unknown or missing is
+                        // dropped from the list, and an unknown one also loses its backup
                         // listener. A later change for it takes the new-disk path.
                         lock (m_diskDataList)
                         {
-                            if (originalStat == WHSDiskStatus.Available ||
-                                originalStat == WHSDiskStatus.MissingDrive)
+                            if (originalStat == WHSDiskStatus.WHS_DISK_UNKNOWN ||
+                                originalStat == WHSDiskStatus.WHS_DISK_MISSING)
                             {
                                 m_diskDataList.RemoveAt(index);
-                                if (originalStat == WHSDiskStatus.Available)
+                                if (originalStat == WHSDiskStatus.WHS_DISK_UNKNOWN)
                                 {
                                     m_serverBackupHandle.removeDiskLinstener(changedPort);
                                 }
@@ -673,14 +673,14 @@ namespace TorvaDor
             else //New Disk is change
             {
                 // New disk: a missing one uses its saved bay; any other is located live.
-                changedPort = ( changedDiskStat == WHSDiskStatus.MissingDrive ) ? getDiskLocRecOnMiss( changedDisk.SystemName ) : getDiskLocation( changedDisk.DevicePath );
+                changedPort = ( changedDiskStat == WHSDiskStatus.WHS_DISK_MISSING ) ? getDiskLocRecOnMiss( changedDisk.SystemName ) : getDiskLocation( changedDisk.DevicePath );
                 if (changedPort < 0)
                     return;
                 
-                // Before setup, the first FixingErrors on a new disk sets m_initialProc. New disks
-                // are otherwise ignored before setup. Only the constructor clears m_initialProc,
-                // so once set, new disks are ignored for the life of this object.
-                if (!m_initialized && changedDiskStat == WHSDiskStatus.FixingErrors )
+                // Before setup, the first initialized report of a new disk sets m_initialProc. New
+                // disks are otherwise ignored before setup. Only the constructor clears
+                // m_initialProc, so once set, new disks are ignored for the life of this object.
+                if (!m_initialized && changedDiskStat == WHSDiskStatus.WHS_DISK_INITIALIZED )
                 {
                     if (m_initialProc)
                         return;
@@ -708,9 +708,9 @@ namespace TorvaDor
                     changed.status = changedDiskStat;
                     m_diskDataList.Add( changed );
                 }
-                // An Available disk gets a backup listener. If it already holds a backup, the
-                // polling thread's healthy LED stands instead of the unknown pattern.
-                if (changed.status == WHSDiskStatus.Available)
+                // A disk not yet added (unknown) gets a backup listener. If it already holds a
+                // backup, the polling thread's healthy LED stands instead of the unknown pattern.
+                if (changed.status == WHSDiskStatus.WHS_DISK_UNKNOWN)
                 {
                     m_serverBackupHandle.addDiskListener(changed.port, changed.devicePath);
                     if(m_serverBackupHandle.getLinstener(changed.port).getIsServerBackup())

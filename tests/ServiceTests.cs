@@ -339,15 +339,15 @@ namespace Tests
         [Fact]
         public void Step3_DiskChangesReachTheBayLeds()
         {
-            string machine = File.ReadAllText(TestEnv.MachineFile).Replace("0.1.0#{53f56307-b6bf-11d0-94f2-00a0c91efb8b} GoodDrive",
-                "0.1.0#{53f56307-b6bf-11d0-94f2-00a0c91efb8b} MissingDrive");
+            string machine = File.ReadAllText(TestEnv.MachineFile).Replace("0.1.0#{53f56307-b6bf-11d0-94f2-00a0c91efb8b} WHS_DISK_HEALTHY",
+                "0.1.0#{53f56307-b6bf-11d0-94f2-00a0c91efb8b} WHS_DISK_MISSING");
             TestEnv.WriteWhole(TestEnv.MachineFile, machine);
             Assert.True(TestEnv.Until(() => TestEnv.Seen(3).SetEquals(Led.Of(Led.Red, Led.Dark)), 10));
 
             // A new disk in that bay, outside the pool, holding a server backup.
             File.WriteAllText(Path.Combine(TestEnv.Dir, @"F:\WHSArchiveConfig.dat"), "");
             TestEnv.WriteWhole(TestEnv.MachineFile, machine.Replace("setup 0 0\n", "setup 0 0\ndisk " + Machine4 +
-                "5} \\\\?\\ide#disknew#5&2f1e3a&0&0.1.1#{53f56307-b6bf-11d0-94f2-00a0c91efb8b} Available 2000398934016 internal IDE\\DISKNEW\\5&2F1E3A&0&0.1.1 1 F:\n"));
+                "5} \\\\?\\ide#disknew#5&2f1e3a&0&0.1.1#{53f56307-b6bf-11d0-94f2-00a0c91efb8b} WHS_DISK_UNKNOWN 2000398934016 internal IDE\\DISKNEW\\5&2F1E3A&0&0.1.1 1 F:\n"));
             Assert.True(TestEnv.Until(() => TestEnv.Seen(3).SetEquals(Led.Of(Led.Blue)), 15));
         }
 

@@ -29,17 +29,16 @@ namespace Microsoft.HomeServer.SDK.Interop.v1
 
     public enum WHSDiskStatus
     {
-        GoodDrive,
-        FixingErrors,
-        BadDrive,
-        TooManyErrors,
-        MissingDrive,
-        Available,
+        WHS_DISK_HEALTHY,
+        WHS_DISK_INITIALIZED,
+        WHS_DISK_FAILED,
+        WHS_DISK_FAILING,
+        WHS_DISK_MISSING,
+        WHS_DISK_UNKNOWN,
+        // Not among the SDK's documented members; the disk manager handles it apart from
+        // WHS_DISK_REMOVED.
         SpunDown,
-        WHS_DISK_REMOVED,
-        WHS_DISK_UNKNOWN = Available,
-        WHS_DISK_HEALTHY = GoodDrive,
-        WHS_DISK_MISSING = MissingDrive
+        WHS_DISK_REMOVED
     }
 
     public enum WHSBackupState
