@@ -7,7 +7,7 @@ namespace TorvaDor
 
         #region Component Designer generated code
 
-        private void initializeComponent()
+        private void InitializeComponent()
         {
             this.eventLog1 = new System.Diagnostics.EventLog();
 

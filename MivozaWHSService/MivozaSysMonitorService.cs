@@ -21,9 +21,9 @@ namespace TorvaDor
         /// <summary>Main constructor for the monitor service.</summary>
         public MivozaSysMonitorService()
         {
-            // initializeComponent sets ServiceName. The Can* flags in sysMonitorInitialize must be
+            // InitializeComponent sets ServiceName. The Can* flags in sysMonitorInitialize must be
             // set before the service starts, so both run before ServiceBase.Run.
-            initializeComponent();
+            InitializeComponent();
             sysMonitorInitialize();
         }
 
