@@ -161,7 +161,8 @@ namespace TorvaDor
         // noticication callback
         public void NotificationChanged([In] string uniqueID, [In] WHS_Notification_Type type,
             [In] WHS_Notification_Severity severity, int isSuppressed,
-            [In] string textHeader, [In] string textDescription, string helpFilename, string helpSection, string helpLinkText)
+            [In] string textHeader, [In] string textDescription,
+            string helpFilename, string helpSection, string helpLinkText)
         {
            
                 string outputString = "NotificationChangedAlexFirst - {0};{1};{2};{3};{4}";

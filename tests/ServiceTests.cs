@@ -256,7 +256,8 @@ namespace Tests
         }
 
         public void NotificationChanged(string uniqueID, WHS_Notification_Type type, WHS_Notification_Severity severity,
-            int isSuppressed, string textHeader, string textDescription, string helpFilename, string helpSection, string helpLinkText)
+            int isSuppressed, string textHeader, string textDescription,
+            string helpFilename, string helpSection, string helpLinkText)
         {
             lock (Notices)
                 Notices.Add(string.Format("{0} {1} {2}: {3}", type, severity, textHeader, textDescription));

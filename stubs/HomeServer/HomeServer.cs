@@ -58,7 +58,8 @@ namespace Microsoft.HomeServer.SDK.Interop.v1
         void PhysicalDiskChanged(IDiskInfo pDiskInfo);
         void NotificationChanged([In] string uniqueID, [In] WHS_Notification_Type type,
             [In] WHS_Notification_Severity severity, int isSuppressed,
-            [In] string textHeader, [In] string textDescription, string helpFilename, string helpSection, string helpLinkText);
+            [In] string textHeader, [In] string textDescription,
+            string helpFilename, string helpSection, string helpLinkText);
         void BackupStateChanged(WHSBackupState State);
         void UserInfoChanged();
         void Disconnected();
@@ -102,7 +103,8 @@ namespace Microsoft.HomeServer.SDK.Interop.v1
             string description, string helpFilename, string helpSection, string helpLinkText)
         {
             lock (s_lock)
-                s_notices[uniqueID] = new Notice { Severity = severity, Header = header, Text = description, HelpFilename = helpFilename, HelpSection = helpSection, HelpLinkText = helpLinkText };
+                s_notices[uniqueID] = new Notice { Severity = severity, Header = header, Text = description,
+                    HelpFilename = helpFilename, HelpSection = helpSection, HelpLinkText = helpLinkText };
             Console.WriteLine("WHS console: added {0} [{1}] {2}: {3}", uniqueID, severity, header, description);
             Tell(cb => cb.NotificationChanged(uniqueID, WHS_Notification_Type.WHS_NOTIFICATION_ADD,
                 severity, 0, header, description, helpFilename, helpSection, helpLinkText));
