@@ -223,8 +223,8 @@ namespace TorvaDor
                         isPopup = true;
                     }
 
-                    // For warning and error alerts, an add notice adds or updates and a remove
-                    // notice removes. Any other combination returns without refreshing the status light.
+                    // Warning and error alerts: an add adds or updates, a remove removes. Any other
+                    // combination returns without refreshing the status light.
                     if ((alertManager.isExist(uniqueID) == false) && (type == WHS_Notification_Type.WHS_NOTIFICATION_ADD))
                     {
                         alertManager.addAlertData(uniqueID, severity, textHeader, textDescription, isPopup);
